@@ -1,0 +1,412 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using System.Windows.Documents;
+using System.Windows.Media;
+using Microsoft.Windows.Controls;
+using Microsoft.Windows.Controls.Primitives;
+using DataAccess.Enums;
+using DataAccess;
+using MethodicConstructor.ViewModel;
+using MethodicConstructor.ViewModel.MatrixEdit;
+using DeviceDriverLib;
+using MethodicDescriptionLib;
+using MethodicCreationLib.ViewModel;
+using ControlLibrary.SpecialControls;
+using MethodicConstructor.View.MatrixEdit.ErrorMessageEditBox;
+using ControlLibrary.RibbonControls.SourceRibbon;
+using System.ComponentModel;
+
+namespace MethodicConstructor.View.MatrixEdit
+{
+    /// <summary>
+    /// Interaction logic for viewMatrixEdit.xaml
+    /// </summary>
+    public partial class viewMatrixEdit : UserControl
+    {
+        #region Private fields
+        /// <summary>
+        /// View model currently listened to; kept so its PropertyChanged handler can be detached
+        /// when DataContext changes.
+        /// </summary>
+        private vmReagentMatrixEdit _vmReagent;
+        #endregion //Private fields
+
+        #region Constructors
+
+        public viewMatrixEdit()
+        {
+            // Required to initialize variables
+            InitializeComponent();
+        }
+
+        #endregion //Constructors
+
+        #region Private methods
+
+        /// <summary>
+        /// Tracks DataContext swaps so only the current vmReagentMatrixEdit drives column
+        /// rebuilding; a non-matching DataContext leaves _vmReagent null.
+        /// </summary>
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+
+            if (e.Property == FrameworkElement.DataContextProperty)
+            {
+                // Unsubscribe first, otherwise the old view model would keep rebuilding this grid
+                // and keep this view alive.
+                if (_vmReagent != null)
+                {
+                    _vmReagent.PropertyChanged -= vm_PropertyChanged;
+                }
+                _vmReagent = DataContext as vmReagentMatrixEdit;
+
+                if (_vmReagent != null)
+                {
+                    _vmReagent.PropertyChanged += vm_PropertyChanged;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds every dgMatrix column whenever the view model raises "Matrix"; other property
+        /// names are ignored.
+        /// </summary>
+        private void vm_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "Matrix" && _vmReagent != null)
+            {
+                // A matrix with Id <= 0 has not been saved yet, so the main properties are opened
+                // for the author to fill in.
+                if (_vmReagent.Matrix != null && _vmReagent.Matrix.Id <= 0)
+                {
+                    expMainProps.IsExpanded = true;
+                }
+
+                // Columns are regenerated from scratch each time, so clearing avoids duplicates
+                // after a second "Matrix" notification.
+                dgMatrix.Columns.Clear();
+
+                DataGridTextColumn headerColumn;
+                // Input condition columns come first and are read-only; results are appended after
+                // them.
+                foreach (vmMatrixClauseColumn column in _vmReagent.MatrixClauseColumns)
+                { // Для каждой графы входа
+                    // - вставить ее перед графами результатов
+                    headerColumn = new DataGridTextColumn();
+                    // Binds by the column description's Index, not by loop position, so the index
+                    // must match the record's RecordSrcValues order.
+                    headerColumn.Binding = new Binding(String.Format("RecordSrcValues[{0}].ClauseValue", column.ColumnDescription.Index));
+                    // Non-enum headers use the wrapping template bound to the column object's
+                    // Name; enum columns show the plain name.
+                    if (!column.IsEnum)
+                    {
+                        headerColumn.HeaderTemplate = Resources["ClauseColumnHT"] as DataTemplate;
+                        headerColumn.Header = column;
+                    }
+                    else
+                    {
+                        headerColumn.Header = column.Name;
+                    }
+                    headerColumn.IsReadOnly = true;
+                    dgMatrix.Columns.Add(headerColumn);
+                }
+                DataGridTemplateColumn resultColumn;
+                DataTemplate resTemplate, signEditTemplate, conversionErrorState; // Шаблон графы результатов
+                FrameworkElementFactory tbe, resPanel, iec, ibe; // Элемент шаблона
+
+                Binding msgBinding;
+                MultiBinding multiBinding;
+
+                // Each result column gets a display template (values, error flag, comment button)
+                // and, for Digital and Threshhold tests, an editing template.
+                foreach (var cl in _vmReagent.MatrixResultColumns)
+                {
+                    // - вставить ее в конец
+
+                    resultColumn = new DataGridTemplateColumn();
+                    // The trailing asterisk is appended to every result column header.
+                    resultColumn.Header = string.Format("{0}*", cl.Name);
+                    // Columns without a description or test get no templates and only the header
+                    // is shown.
+                    if (cl.ColumnDescription != null && cl.ColumnDescription.Test != null)
+                    {
+                        resTemplate = new DataTemplate();
+                        signEditTemplate = new DataTemplate();
+
+                        signEditTemplate.VisualTree = new FrameworkElementFactory(typeof(DockPanel));
+
+                        msgBinding = new Binding(string.Format("RecordResValues[{0}].ErrorComment1", cl.ColumnDescription.Index));
+                        msgBinding.Mode = BindingMode.OneWay;
+                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+
+                        // Shared tooltip showing both error comments; one MultiBinding instance is
+                        // attached to several elements.
+                        multiBinding = new MultiBinding();
+                        multiBinding.Bindings.Add(msgBinding);
+
+                        msgBinding = new Binding(string.Format("RecordResValues[{0}].ErrorComment2", cl.ColumnDescription.Index));
+                        msgBinding.Mode = BindingMode.OneWay;
+                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        multiBinding.Bindings.Add(msgBinding);
+                        multiBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        multiBinding.Mode = BindingMode.OneWay;
+                        multiBinding.Converter = new ErrorMessageConverter();
+
+                        // Threshhold tests show one value; all other types show TestValue1 /
+                        // TestValue2 side by side.
+                        if (cl.ColumnDescription.Test.TestType == E_ValueType.Threshhold)
+                        {
+                            // Single value
+                            resPanel = new FrameworkElementFactory(typeof(TextBlock));
+
+                            msgBinding = new Binding(string.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
+                            msgBinding.Mode = BindingMode.OneWay;
+                            msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                            resPanel.SetBinding(TextBlock.TextProperty, msgBinding);
+                            resPanel.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+
+                        }
+                        else
+                        {
+                            // Two values
+                            resPanel = new FrameworkElementFactory(typeof(StackPanel));
+                            resPanel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+
+                            tbe = new FrameworkElementFactory(typeof(TextBlock));
+                            msgBinding = new Binding(String.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
+                            tbe.SetBinding(TextBlock.TextProperty, msgBinding);
+                            tbe.SetValue(TextBlock.ForegroundProperty, Brushes.Green);
+                            tbe.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                            resPanel.AppendChild(tbe);
+
+                            tbe = new FrameworkElementFactory(typeof(TextBlock));
+                            tbe.SetValue(TextBlock.TextProperty, @" / ");
+                            tbe.SetValue(TextBlock.FontWeightProperty, FontWeights.Bold);
+                            tbe.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                            resPanel.AppendChild(tbe);
+
+                            tbe = new FrameworkElementFactory(typeof(TextBlock));
+                            msgBinding = new Binding(String.Format("RecordResValues[{0}].TestValue2", cl.ColumnDescription.Index));
+                            tbe.SetBinding(TextBlock.TextProperty, msgBinding);
+                            tbe.SetValue(TextBlock.ForegroundProperty, Brushes.Blue);
+                            tbe.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                            resPanel.AppendChild(tbe);
+
+                            resPanel.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                        }
+
+                        // Children are appended button, checkbox, then values, so the two
+                        // right-docked items sit at the right edge and the value panel fills what
+                        // is left of the DockPanel.
+                        resPanel.SetValue(MarginProperty, new Thickness(1));
+
+                        iec = new FrameworkElementFactory(typeof(CheckBox));
+
+                        msgBinding = new Binding(string.Format("RecordResValues[{0}].IsError", cl.ColumnDescription.Index));
+                        msgBinding.Mode = BindingMode.TwoWay;
+                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+
+                        iec.SetBinding(ToggleButton.IsCheckedProperty, msgBinding);
+                        iec.SetValue(DockPanel.DockProperty, Dock.Right);
+                        iec.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
+                        iec.SetValue(MarginProperty, new Thickness(1));
+
+                        conversionErrorState = new DataTemplate();
+                        conversionErrorState.VisualTree = new FrameworkElementFactory(typeof(TextBlock));
+                        conversionErrorState.VisualTree.SetValue(TextBlock.TextProperty, " * ");
+
+                        // The button's Content is the whole result value object so the click
+                        // handler can read and write its comments; the template replaces that
+                        // object with " * ".
+                        ibe = new FrameworkElementFactory(typeof(Button));
+                        msgBinding = new Binding(String.Format("RecordResValues[{0}]", cl.ColumnDescription.Index));
+                        msgBinding.Mode = BindingMode.OneWay;
+                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        ibe.SetBinding(ContentControl.ContentProperty, msgBinding);
+                        ibe.SetBinding(FrameworkElement.ToolTipProperty, multiBinding);   
+                        ibe.SetValue(ContentControl.ContentTemplateProperty, conversionErrorState);
+                        ibe.SetValue(DockPanel.DockProperty, Dock.Right);
+                        ibe.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(btnErrorCommentEdit_Click));
+                        ibe.SetValue(MarginProperty, new Thickness(1));
+
+                        // Блокировка кнопки правки текста ошибки, если еще ошибка не проставлена
+                        msgBinding = new Binding(string.Format("RecordResValues[{0}].IsError", cl.ColumnDescription.Index));
+                        msgBinding.Mode = BindingMode.TwoWay;
+                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        ibe.SetBinding(Button.IsEnabledProperty, msgBinding);
+                        signEditTemplate.VisualTree.AppendChild(ibe);
+                        signEditTemplate.VisualTree.AppendChild(iec);
+                        signEditTemplate.VisualTree.AppendChild(resPanel);
+                        
+                        // Only Digital and Threshhold get an editing control; other types leave
+                        // resTemplate with no visual tree.
+                        switch (cl.ColumnDescription.Test.TestType)
+                        {
+                            case E_ValueType.Digital:
+                                // Single value
+                                resTemplate.VisualTree = new FrameworkElementFactory(typeof(LocalizationTextBox));
+                                resTemplate.VisualTree.SetValue(LocalizationTextBox.LocalizePropertyPathProperty, string.Format("RecordResValues[{0}].TestValue", cl.ColumnDescription.Index));
+                                break;
+                            case E_ValueType.Threshhold:
+                                // Threshold
+                                resTemplate.VisualTree = new FrameworkElementFactory(typeof(ComboBox));
+                                // Threshhold values are chosen from the test's AvailableValues
+                                // list, displayed by Value1.
+                                resTemplate.VisualTree.SetBinding(ComboBox.ItemsSourceProperty, new Binding(string.Format("RecordResValues[{0}].MatrixResultColumn.Test.AvailableValues", cl.ColumnDescription.Index)));
+                                resTemplate.VisualTree.SetValue(ComboBox.DisplayMemberPathProperty, "Value1");
+                                resTemplate.VisualTree.SetBinding(ComboBox.SelectedItemProperty, new Binding(String.Format("RecordResValues[{0}].AvailableValue", cl.ColumnDescription.Index)));
+                                break;
+                            default:
+                                break;
+                        }
+
+                        resultColumn.CellEditingTemplate = resTemplate;
+                        resultColumn.CellTemplate = signEditTemplate;
+                    }
+                    resultColumn.IsReadOnly = false;
+                    dgMatrix.Columns.Add(resultColumn);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Header template kept as XAML text with two threshold inputs; nothing in this file loads
+        /// it.
+        /// </summary>
+        protected static string srcHeaderTemplateXaml =
+            @"<DataTemplate xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xmlns:x=""http://schemas.microsoft.com/winfx/2006/xaml"">
+                <Grid>
+                    <Grid.RowDefinitions>
+                        <RowDefinition Height=""Auto""/>
+                        <RowDefinition Height=""Auto""/>
+                        <RowDefinition Height=""Auto""/>
+                    </Grid.RowDefinitions>
+                    <Grid.ColumnDefinitions>
+                        <ColumnDefinition Width=""Auto""/>
+                        <ColumnDefinition Width=""Auto""/>
+                    </Grid.ColumnDefinitions>
+                    <TextBlock Grid.Column=""0"" Grid.Row=""0"" Grid.ColumnSpan=""2"" TextWrapping=""Wrap"" Text=""{Binding}""/>
+                    <TextBlock Grid.Column=""0"" Grid.Row=""1"" Text=""Порог +""/>
+                    <TextBlock Grid.Column=""0"" Grid.Row=""2"" Text=""Порог -""/>
+                    <TextBox Grid.Column=""1"" Grid.Row=""1"" Width=""70""/>
+                    <TextBox Grid.Column=""1"" Grid.Row=""2"" Width=""70""/>
+                </Grid>
+            </DataTemplate>";
+        #endregion //Private methods
+
+        #region Main properties UI handlers
+
+        private void expMainProps_Expanded(object sender, RoutedEventArgs e)
+        {
+            splitMainProps.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Resetting to Auto drops any height set by dragging the splitter, so the collapsed
+        /// expander takes only its header.
+        /// </summary>
+        private void expMainProps_Collapsed(object sender, RoutedEventArgs e)
+        {
+            rowMainProps.Height = GridLength.Auto;
+            splitMainProps.Visibility = Visibility.Collapsed;
+        }
+
+        #endregion //Main properties UI handlers
+
+        #region Autofill properties UI handlers
+
+        private void expAutoFillParams_Expanded(object sender, RoutedEventArgs e)
+        {
+            splitAutoFillParams.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Same reset as for the main properties: collapsing must undo a splitter-dragged height.
+        /// </summary>
+        private void expAutoFillParams_Collapsed(object sender, RoutedEventArgs e)
+        {
+            rowAutoFillParams.Height = GridLength.Auto;
+            splitAutoFillParams.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Disabling autofill also disables the expander, so its row is shrunk back to content
+        /// size.
+        /// </summary>
+        private void cboxUseAutoFill_Unchecked(object sender, RoutedEventArgs e)
+        {
+            rowAutoFillParams.Height = GridLength.Auto;
+        }
+
+        /// <summary>
+        /// Opens the two-language comment editor for the clicked result; values are written back
+        /// only when the dialog is confirmed.
+        /// </summary>
+        private void btnErrorCommentEdit_Click(object sender, RoutedEventArgs e)
+        {
+            Button source = sender as Button;
+            if (source != null)
+            {
+                // Content holds the bound RecordResValues entry set in the column template;
+                // anything else is ignored.
+                ResultInterpretationMatrixResultValueDescription desc = source.Content as ResultInterpretationMatrixResultValueDescription;
+                if (desc != null)
+                {
+                    var editBox = new ErrorMessageEditBox.ErrorMessageEditBox()
+                    {
+                        Description = "Введите комментарий к ошибке",
+                        EditBoxMode = ControlLibrary.Popups.EditBoxes.EditBoxMode.BigEditBox,
+                        Text = desc.ErrorComment1,
+                        Text2 = desc.ErrorComment2
+                    };
+                    if (editBox.Show("Комментарий к ошибке", null))
+                    {
+                        desc.ErrorComment1 = editBox.Text;
+                        desc.ErrorComment2 = editBox.Text2;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Checking autofill opens its parameters, which also shows their splitter via the Expanded
+        /// handler.
+        /// </summary>
+        private void cboxUseAutoFill_Checked(object sender, RoutedEventArgs e)
+        {
+            expAutoFillParams.IsExpanded = true;
+        }
+        #endregion //Autofill properties UI handlers
+    }
+
+    /// <summary>
+    /// Formats the primary and secondary language error comments into one tooltip string.
+    /// </summary>
+    public class ErrorMessageConverter : IMultiValueConverter
+    {
+        #region IMultiValueConverter Members
+
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // Expects exactly the two comment bindings; any other count yields no tooltip.
+            if (values.Length == 2)
+            {
+                return string.Format("Основной язык: {0}\nДополнительный язык: {1}\n", values[0], values[1]);
+            }
+            return null;
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // The tooltip bindings are OneWay, so converting back is never needed.
+            throw new NotSupportedException();
+        }
+
+        #endregion
+    }
+}
