@@ -8,6 +8,22 @@ using DataAccess.Enums;
 namespace DataAccess.Enums
 {
     /// <summary>
+    /// The values are stored as integers, so existing numbers must not be renumbered.
+    /// </summary>
+    [System.ComponentModel.TypeConverter(typeof(E_ThreasholdSourceTypeTypeConverter))]
+    public enum E_ThreasholdSourceType : int
+    {
+        // Статическое значение
+        StaticValue = 0,
+
+        // Использовать серию данных реагентов
+        ReagentsSerie = 1,
+
+        // Рассчитывается согласно функции интерпретации
+        CalculationFunction = 2
+    }
+
+    /// <summary>
     /// Exposes every E_ThreasholdSourceType value as an array so XAML can bind a list source to the
     /// whole enum.
     /// </summary>
