@@ -10,7 +10,7 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Threading;
 using sysConfig = System.Configuration;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using ControlLibrary.Popups;
 using MethodicConstructor.Helpers;
 using MethodicConstructor.Menu;
@@ -227,6 +227,14 @@ namespace MethodicConstructor
                 PathToLargePic = new Uri("Images/32X32/matrix.png", UriKind.Relative),
                 WorkspaceType = typeof(vmMatrixAutoFillFunctionList)
             });
+            FunctionManager.Register(new VisualFunction(() => new vmFilterFunctionList())
+            {
+                SystemName = "FilterFunctions",
+                Name = "Функции фильтрации результатов",
+                PathToSmallPic = new Uri("Images/16X16/matrix.png", UriKind.Relative),
+                PathToLargePic = new Uri("Images/32X32/matrix.png", UriKind.Relative),
+                WorkspaceType = typeof(vmFilterFunctionList)
+            });
             FunctionManager.Register(new VisualFunction(()=> new vmEnumerableValueList())
             {
                 SystemName = "EnumerableValues",
@@ -266,6 +274,7 @@ namespace MethodicConstructor
             catch (Exception ex)
             {
                 ApplicationLogger.Log(ex);
+                var lastError = ex;
                 var needConnect = false;
                 // Retries until a connection succeeds. The only other way out is cancelling the
                 // dialog, which shuts the app down.
@@ -273,13 +282,12 @@ namespace MethodicConstructor
                 {
                     try
                     {
-                        // The message always shows the first failure's text, even after later
-                        // attempts fail for other reasons.
+                        // The message shows the text of the latest failure.
                         dbConnectionString = DbConnectionSettingsControl.ShowDialog(
                             "Ошибка подключения к базе данных",
                             string.Format(
                                 "Произошла ошибка при подключении к базе данных (\"{0}\"). Задайте другие настройки подключения.",
-                                ex.Message), dbConnectionString);
+                                lastError.Message), dbConnectionString);
                         // An empty or null result means the user cancelled, so the app exits
                         // before the login window is created.
                         if (string.IsNullOrEmpty(dbConnectionString))
@@ -298,6 +306,7 @@ namespace MethodicConstructor
                     catch (Exception exc)
                     {
                         ApplicationLogger.Log(exc);
+                        lastError = exc;
                         // On failure the loop shows the dialog again, prefilled with the rejected
                         // string.
                         needConnect = false;

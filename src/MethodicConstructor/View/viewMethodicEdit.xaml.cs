@@ -1,5 +1,5 @@
 using System.Windows;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using Utilities;
 using System.ComponentModel;
 using System.Windows.Input;

@@ -64,8 +64,6 @@ namespace MethodicConstructor.ViewModel
 
             if (result)
             {
-                // SingleOrDefault assumes at most one matching row; a value used by several
-                // methods would make it throw instead of returning.
                 TestAvailableValue testAvailableValue = TestAvailableValue.SingleOrDefault(o => o.IdEnumerableValue == rc.Id);
                 if (testAvailableValue != null)
                 {

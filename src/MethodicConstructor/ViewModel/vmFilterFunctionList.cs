@@ -35,8 +35,7 @@ namespace MethodicConstructor.ViewModel
         }
 
         /// <summary>
-        /// The first function referenced by a methodic cancels the whole batch; SingleOrDefault
-        /// throws if several methodics use the same function.
+        /// The first function referenced by a methodic cancels the whole batch.
         /// </summary>
         protected override bool CheckBeforeRemove(List<FilterFunction> recordsToRemove)
         {

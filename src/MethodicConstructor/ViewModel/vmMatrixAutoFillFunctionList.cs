@@ -33,8 +33,6 @@ namespace MethodicConstructor.ViewModel
                 // Проверка, что функции не используются методиками
                 foreach (MatrixAutoFillFunction recordToRemove in recordsToRemove)
                 {
-                    // SingleOrDefault expects at most one result column using the function; more
-                    // than one would throw instead of showing the message.
                     MatrixResultColumn methodicMatrixAutofill = MatrixResultColumn.SingleOrDefault(o => o.IdMatrixAutoFill == recordToRemove.Id);
                     if (methodicMatrixAutofill != null)
                     {

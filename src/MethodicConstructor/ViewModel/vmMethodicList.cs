@@ -153,7 +153,7 @@ namespace MethodicConstructor.ViewModel
         }
 
         /// <summary>
-        /// Enabled only when at least one selected method has the PublishingCompleted status.
+        /// Enabled when at least one selected method is not already ready for publication.
         /// </summary>
         protected static bool OnMakeMethodicStatusCompleteCanExecute(IEnumerable methodics)
         {
@@ -164,7 +164,7 @@ namespace MethodicConstructor.ViewModel
                     if (methodic != null)
                     {
                         var status = (MethodicDescriptionLib.E_MethodicStatus)methodic.Status;
-                        if (status == MethodicDescriptionLib.E_MethodicStatus.PublishingCompleted)
+                        if (status != MethodicDescriptionLib.E_MethodicStatus.CompleteForPublish)
                             return true;
                     }
                 }

@@ -75,14 +75,14 @@ namespace MethodicCreationLib.View
             if (vm != null && vm.DeviceModel!=null)
             {
                 {
-                    Microsoft.Windows.Controls.DataGridTextColumn column = new Microsoft.Windows.Controls.DataGridTextColumn();
+                    DataGridTextColumn column = new DataGridTextColumn();
                     column.Header = "Методика";
                     column.Binding = new Binding("Methodic.Name1");
                     dgMethodics.Columns.Add(column);
                 }
 
                 {
-                    Microsoft.Windows.Controls.DataGridTextColumn column = new Microsoft.Windows.Controls.DataGridTextColumn();
+                    DataGridTextColumn column = new DataGridTextColumn();
                     column.Header = "Cмесь";
                     column.Binding = new Binding("Mix.Name1");
                     dgMethodics.Columns.Add(column);
@@ -90,7 +90,7 @@ namespace MethodicCreationLib.View
 
                 foreach(DeviceDriverLib.DeviceChannel devChn in vm.DeviceModel.Channels)
                 {
-                    Microsoft.Windows.Controls.DataGridTemplateColumn column = new Microsoft.Windows.Controls.DataGridTemplateColumn();
+                    DataGridTemplateColumn column = new DataGridTemplateColumn();
                     column.Header = devChn.Name;
                     DataTemplate dtCell = new DataTemplate();
                     dtCell.VisualTree = new FrameworkElementFactory(typeof(ContentControl));

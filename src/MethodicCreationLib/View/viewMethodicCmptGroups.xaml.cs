@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using ControlLibrary.DataGridExtensions;
 using DataAccess.Entities;
 using Utilities.Helpers;
-using Microsoft.Windows.Controls;
 using MethodicConstructor.ViewModel;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using DataAccess.Entities;
-using Microsoft.Windows.Controls;
 using MethodicConstructor.ViewModel;
 using System.Collections.Generic;
 using System.Windows;

@@ -6,8 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Microsoft.Windows.Controls;
-using Microsoft.Windows.Controls.Primitives;
 using DataAccess.Enums;
 using DataAccess;
 using MethodicConstructor.ViewModel;
