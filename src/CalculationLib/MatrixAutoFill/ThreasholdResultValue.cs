@@ -1,0 +1,15 @@
+namespace CalculationLib.MatrixAutoFill
+{
+    /// <summary>
+    /// Значение относительно порогов
+    /// </summary>
+    public enum ThreasholdResultValue
+    {
+        /// <summary>"+"</summary>
+        Positive,
+        /// <summary>"-"</summary>
+        Negative,
+        /// <summary>"?"</summary>
+        Error
+    }
+}
