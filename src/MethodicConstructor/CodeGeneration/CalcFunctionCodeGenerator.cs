@@ -6,7 +6,6 @@ using MethodicDescriptionLib;
 using DataAccess.Entities;
 using System.IO;
 using DeviceDriverLib;
-using MethodicConstructor.ControlLib;
 
 namespace MethodicConstructor.CodeGeneration
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DataAccess.Entities;
-using DataAccess.Repository;
 using DeviceDriverLib;
 using MethodicDescriptionLib;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Data;
-using CommonLib.CustomDialogForms;
 using Forms = System.Windows.Forms;
 
 namespace MethodicConstructor.View

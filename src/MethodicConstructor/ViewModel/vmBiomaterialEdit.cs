@@ -2,7 +2,6 @@ using System;
 using Utilities;
 using DataAccess;
 using System.Windows;
-using SubSonic.Repository;
 using DataAccess.Entities;
 
 using Utilities.MVVM;

@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows;
 using ControlLibrary.Popups;
 using DataAccess.Entities;
-using DataAccess.Handlers;
 using DataAccess.Managers;
 using DataAccess.Providers;
 using Utilities.MVVM;

@@ -3,7 +3,6 @@ using MethodicConstructor.Helpers;
 using DataAccess.Entities;
 using CalculationLib;
 using Utilities.MVVM;
-using SubSonic.Repository;
 using System.Windows.Threading;
 using Utilities;
 using Utilities.Helpers;

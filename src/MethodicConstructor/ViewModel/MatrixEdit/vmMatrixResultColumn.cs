@@ -11,7 +11,6 @@ using DataAccess.Providers;
 using MethodicDescriptionLib;
 using Utilities.DataVirtualization;
 using Utilities.MVVM;
-using Utilities.SubsonicExtension;
 
 namespace MethodicConstructor.ViewModel.MatrixEdit
 {

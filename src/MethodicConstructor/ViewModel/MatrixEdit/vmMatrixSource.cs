@@ -3,7 +3,6 @@ using Utilities;
 using System.Collections.ObjectModel;
 using DataAccess;
 using System.Windows;
-using SubSonic.Repository;
 using DataAccess.Entities;
 
 using Utilities.MVVM;

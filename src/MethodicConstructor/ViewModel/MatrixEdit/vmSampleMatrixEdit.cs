@@ -3,10 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using MethodicDescriptionLib;
 using DataAccess.Entities;
-using MethodicDescriptionLib.ResultInterpretator;
-using Utilities.Extensions;
 using CommonLib;
-using CommonLib.Result_Messages;
 
 namespace MethodicConstructor.ViewModel.MatrixEdit
 {
