@@ -1442,14 +1442,12 @@ namespace MethodicConstructor.CodeGeneration
 						{
 							CodeGenerationUtils.GeneratePropAssignment(sb, String.Format("{0}        ", prefix),
 								String.Format("{0}.RunValues", name), String.Format("context.{0}.RunValues", runContextName), run);
-							// The channelNames list is filled with the run-results variable name,
-							// not with channel names, so the per-channel loop below iterates over
-							// that name.
-							channelNames.Add(name);
 						}
 						else
 						{
+							// The per-channel entries are named after their channels.
 							sb.AppendLine(String.Format("{0}{1}.RunValues.{2} = New RunDataForChannel", prefix, name, run.PropName));
+							channelNames.Add(run.PropName);
 						}
 					}
 
@@ -1465,11 +1463,9 @@ namespace MethodicConstructor.CodeGeneration
 
 							foreach (string ch in channelNames)
 							{
-								// The emitted code reads channelDeviceValue, while the variable
-								// declared just above is named channelsDeviceValue; the two names
-								// differ by one letter.
-								sb.AppendLine(String.Format("{0}        If channelDeviceValue.ContainsKey(\"{1}\")", prefix, ch));
-								sb.AppendLine(String.Format("{0}            {1}.RunValues.{2} = channelDeviceValue(\"{3}\")", prefix, name, ch, ch));
+								// The channel's value goes to the member of its RunDataForChannel.
+								sb.AppendLine(String.Format("{0}        If channelsDeviceValue.ContainsKey(\"{1}\")", prefix, ch));
+								sb.AppendLine(String.Format("{0}            {1}.RunValues.{2}.{3} = channelsDeviceValue(\"{2}\")", prefix, name, ch, run.PropName));
 								sb.AppendLine(String.Format("{0}        End If", prefix));
 							}
 
@@ -1487,9 +1483,7 @@ namespace MethodicConstructor.CodeGeneration
 						foreach (Prop r in codeGenerationContext.ReagentsData)
 						{
 							sb.AppendLine(String.Format("{0}    If context.{1}.ReagentValues.ContainsKey(\"{2}\") Then", prefix, runContextName, r.PropName));
-							// The emitted And does not short-circuit, so Count is still read when
-							// the value is Nothing.
-							sb.AppendLine(String.Format("{0}        If Not context.{1}.ReagentValues(\"{2}\") Is Nothing And context.{1}.ReagentValues(\"{2}\").Count > 0 Then", prefix, runContextName, r.PropName));
+							sb.AppendLine(String.Format("{0}        If Not context.{1}.ReagentValues(\"{2}\") Is Nothing AndAlso context.{1}.ReagentValues(\"{2}\").Count > 0 Then", prefix, runContextName, r.PropName));
 							sb.AppendLine(String.Format("{0}            ReDim {1}.Reagents.{2}(context.{3}.ReagentValues(\"{4}\").Count - 1)", prefix, name, r.PropName, runContextName, r.PropName));
 							sb.AppendLine(String.Format("{0}            i = 0", prefix));
 							sb.AppendLine(String.Format("{0}            For Each reagentMeasureContext In context.{1}.ReagentValues(\"{2}\")", prefix, runContextName, r.PropName));
@@ -1508,7 +1502,7 @@ namespace MethodicConstructor.CodeGeneration
 						foreach (Prop r in codeGenerationContext.OldCalibratorsData)
 						{
 							sb.AppendLine(String.Format("{0}    If context.{1}.OldCalibratorValues.ContainsKey(\"{2}\") Then", prefix, runContextName, r.PropName));
-							sb.AppendLine(String.Format("{0}        If Not context.{1}.OldCalibratorValues(\"{2}\") Is Nothing And context.{1}.OldCalibratorValues(\"{2}\").Count > 0 Then", prefix, runContextName, r.PropName));
+							sb.AppendLine(String.Format("{0}        If Not context.{1}.OldCalibratorValues(\"{2}\") Is Nothing AndAlso context.{1}.OldCalibratorValues(\"{2}\").Count > 0 Then", prefix, runContextName, r.PropName));
 							sb.AppendLine(String.Format("{0}            ReDim {1}.OldCalibratorResults.{2}(context.{3}.OldCalibratorValues(\"{4}\").Count - 1)", prefix, name, r.PropName, runContextName, r.PropName));
 							sb.AppendLine(String.Format("{0}            i = 0", prefix));
 							sb.AppendLine(String.Format("{0}            For Each reagentMeasureContext In context.{1}.OldCalibratorValues(\"{2}\")", prefix, runContextName, r.PropName));

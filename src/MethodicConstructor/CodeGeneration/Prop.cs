@@ -60,6 +60,7 @@ namespace MethodicConstructor.CodeGeneration
                     PropType = "DigitalTestResult";
                     break;
                 case E_ValueType.StringValue:
+                case E_ValueType.Enumerated:
                     PropType = "StringTestResult";
                     break;
                 default:
