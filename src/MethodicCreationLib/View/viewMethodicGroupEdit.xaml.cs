@@ -10,7 +10,7 @@ namespace MethodicCreationLib.View
     public partial class viewMethodicGroupEdit : UserControl
     {
         /// <summary>
-        /// Empty placeholder view; the XAML holds only an empty Grid.
+        /// Editor of a method group: Name1, Name2, Save and Close.
         /// </summary>
         public viewMethodicGroupEdit()
         {
