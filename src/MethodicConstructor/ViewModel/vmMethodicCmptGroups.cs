@@ -98,6 +98,8 @@ namespace MethodicConstructor.ViewModel
                 }
                 // Raised by hand so bindings to the group's method list update.
                 methodicCmptGroup.OnPropertyChanged("Methodics");
+                // The shown group's methods (EventsManager_MethodicSaved) and the methods list reload on this.
+                App.EventsManager.SendMethodicsChanged(this);
             }
             catch (Exception ex)
             {
