@@ -24,7 +24,6 @@ namespace MethodicConstructor.ViewModel
 
         private DeviceModel deviceModel;
         private string analisysTemplateName;
-        private vmAnalisysTemplateList analisysTemplateList;
         private List<vmMethodicMixCalibrationPriority> methodicMixes = new List<vmMethodicMixCalibrationPriority>();
 
         #endregion
@@ -63,19 +62,6 @@ namespace MethodicConstructor.ViewModel
             {
                 analisysTemplateName = value;
                 OnPropertyChanged<vmMethodicCmptGroupEdit>(o => o.AnalisysTemplateName);
-            }
-        }
-
-        /// <summary>
-        /// Список шаблонов в режиме выбора, показываемый вместо редактора; null - выбор не идёт
-        /// </summary>
-        public vmAnalisysTemplateList AnalisysTemplateList
-        {
-            get { return analisysTemplateList; }
-            private set
-            {
-                analisysTemplateList = value;
-                OnPropertyChanged<vmMethodicCmptGroupEdit>(o => o.AnalisysTemplateList);
             }
         }
 
@@ -171,7 +157,7 @@ namespace MethodicConstructor.ViewModel
                 vmAnalisysTemplateList templateList = new vmAnalisysTemplateList(true);
                 templateList.AnalisysTemplateSelected += analisysTemplateList_AnalisysTemplateSelected;
                 templateList.RequestClose += analisysTemplateList_RequestClose;
-                AnalisysTemplateList = templateList;
+                ChangeContent(templateList);
             }
             catch (Exception ex)
             {
@@ -190,7 +176,7 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         private void analisysTemplateList_RequestClose(object sender, EventArgs e)
         {
-            AnalisysTemplateList = null;
+            RestorePreviousContent();
         }
 
         protected override void OnSaveExecute(object obj)

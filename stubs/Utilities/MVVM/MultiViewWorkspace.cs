@@ -1,7 +1,8 @@
 // Stand-in for the Utilities library: a workspace (a tab of the main window) whose content is a view
-// bound to it, and which can show another workspace's view in its place for a while.
+// bound to it, and which can show another workspace's content in its place for a while.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 
@@ -25,7 +26,8 @@ namespace Utilities.MVVM
     {
         private string displayName;
         private object content;
-        private readonly Stack<object> previousContents = new Stack<object>();
+        private readonly Stack<KeyValuePair<object, INotifyPropertyChanged>> previousContents = new Stack<KeyValuePair<object, INotifyPropertyChanged>>();
+        private INotifyPropertyChanged shownWorkspace;
 
         public event EventHandler RequestClose;
 
@@ -60,13 +62,12 @@ namespace Utilities.MVVM
         }
 
         /// <summary>
-        /// Показывает содержимое другой рабочей области вместо текущего
+        /// Показывает содержимое другой рабочей области вместо текущего (и следует за его сменой)
         /// </summary>
         protected void ChangeContent(IMultiViewWorkspace workspace)
         {
-            previousContents.Push(Content);
-            content = workspace.Content;
-            OnPropertyChanged("Content");
+            previousContents.Push(new KeyValuePair<object, INotifyPropertyChanged>(Content, shownWorkspace));
+            Show(workspace.Content, workspace as INotifyPropertyChanged);
         }
 
         /// <summary>
@@ -76,7 +77,31 @@ namespace Utilities.MVVM
         {
             if (previousContents.Count > 0)
             {
-                content = previousContents.Pop();
+                var previous = previousContents.Pop();
+                Show(previous.Key, previous.Value);
+            }
+        }
+
+        private void Show(object newContent, INotifyPropertyChanged workspace)
+        {
+            if (shownWorkspace != null)
+            {
+                shownWorkspace.PropertyChanged -= shownWorkspace_PropertyChanged;
+            }
+            shownWorkspace = workspace;
+            if (shownWorkspace != null)
+            {
+                shownWorkspace.PropertyChanged += shownWorkspace_PropertyChanged;
+            }
+            content = newContent;
+            OnPropertyChanged("Content");
+        }
+
+        private void shownWorkspace_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "Content")
+            {
+                content = ((IMultiViewWorkspace) sender).Content;
                 OnPropertyChanged("Content");
             }
         }
