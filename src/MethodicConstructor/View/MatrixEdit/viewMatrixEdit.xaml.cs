@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -66,6 +67,8 @@ namespace MethodicConstructor.View.MatrixEdit
                 if (_vmReagent != null)
                 {
                     _vmReagent.PropertyChanged += vm_PropertyChanged;
+                    // The view model raised "Matrix" while loading, before this view existed.
+                    vm_PropertyChanged(_vmReagent, new PropertyChangedEventArgs("Matrix"));
                 }
             }
         }
@@ -372,6 +375,28 @@ namespace MethodicConstructor.View.MatrixEdit
         }
 
         /// <summary>
+        /// Отмечает исследование по биоматериалу в матрице или снимает его
+        /// </summary>
+        private void cboxBiomaterialTest_Click(object sender, RoutedEventArgs e)
+        {
+            CheckBox checkBox = (CheckBox)sender;
+            MatrixBiomaterialTestDescription item = checkBox.DataContext as MatrixBiomaterialTestDescription;
+            if (_vmReagent == null || item == null)
+            {
+                return;
+            }
+            MatrixBiomaterialTestDescription matrixItem = _vmReagent.Matrix.BiomaterialTests.FirstOrDefault(o => o.Biomaterial == item.Biomaterial && o.Test == item.Test);
+            if (checkBox.IsChecked == true && matrixItem == null)
+            {
+                _vmReagent.Matrix.BiomaterialTests.Add(new MatrixBiomaterialTestDescription() { Biomaterial = item.Biomaterial, Test = item.Test });
+            }
+            else if (checkBox.IsChecked != true && matrixItem != null)
+            {
+                _vmReagent.Matrix.BiomaterialTests.Remove(matrixItem);
+            }
+        }
+
+        /// <summary>
         /// Checking autofill opens its parameters, which also shows their splitter via the Expanded
         /// handler.
         /// </summary>
@@ -380,6 +405,24 @@ namespace MethodicConstructor.View.MatrixEdit
             expAutoFillParams.IsExpanded = true;
         }
         #endregion //Autofill properties UI handlers
+    }
+
+    /// <summary>
+    /// Отмечено ли исследование по биоматериалу (первое значение) в списке матрицы (второе значение)
+    /// </summary>
+    public class BiomaterialTestCheckedConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            MatrixBiomaterialTestDescription item = values[0] as MatrixBiomaterialTestDescription;
+            IEnumerable<MatrixBiomaterialTestDescription> matrixItems = values[1] as IEnumerable<MatrixBiomaterialTestDescription>;
+            return item != null && matrixItems != null && matrixItems.Any(o => o.Biomaterial == item.Biomaterial && o.Test == item.Test);
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
     }
 
     /// <summary>

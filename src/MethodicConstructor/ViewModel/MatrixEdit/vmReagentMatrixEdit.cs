@@ -267,11 +267,13 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     }
                 }
                 // Removal is done after the loop, because userChangedRecords cannot be changed
-                // while it is being enumerated.
+                // while it is being enumerated. A removed row counts as not edited again, so its
+                // next hand edit stores it anew.
                 foreach (var record in recsForRemove)
                 {                    
                     matrix.Records.Remove(record.MatrixRecord);
                     userChangedRecords.Remove(record);
+                    record.IsUserChanged = false;
                 }
             }
         }
@@ -390,6 +392,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     {
                         matrix.Records.Add(record.MatrixRecord);
                         userChangedRecords.Add(record);
+                        record.IsUserChanged = true;
                     }                  
                 }
             }
@@ -496,6 +499,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 foreach (var col in matrix.ClauseColumns)
                 {
                     vmClauseColumns[col.Index] = new vmMatrixClauseColumn(methodic, col);
+                    vmClauseColumns[col.Index].Index = col.Index;
                 }
                 foreach (var col in vmClauseColumns)
                 {
@@ -517,6 +521,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                         {
                             vmResultColumns[col.Index] = new vmMatrixResultColumn(this, col, autoFillFunctionsForStringTest);   
                         }
+                        vmResultColumns[col.Index].Index = col.Index;
                         if (vmResultColumns[col.Index].SelectedAutoFillFunction != null)
                         {
                             isUseAutoFill = true;

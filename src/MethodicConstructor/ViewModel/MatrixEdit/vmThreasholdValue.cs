@@ -1,3 +1,4 @@
+using DataAccess.Enums;
 using MethodicDescriptionLib;
 using Utilities.MVVM;
 
@@ -8,13 +9,16 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
     /// </summary>
     public class vmThreasholdValue : ViewModelBase
     {
-        private readonly MethodicDescription methodic;
         private readonly ThreasholdValueDescription threasholdValueDescription;
         private bool isUse;
 
+        /// <summary>
+        /// Порог столбца условий
+        /// </summary>
+        /// <param name="methodic">Методика</param>
+        /// <param name="value">Описание порога; null - порог не используется</param>
         public vmThreasholdValue(MethodicDescription methodic, ThreasholdValueDescription value)
         {
-            this.methodic = methodic;
             threasholdValueDescription = value ?? new ThreasholdValueDescription();
             isUse = value != null;
         }
@@ -29,6 +33,32 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             {
                 isUse = value;
                 OnPropertyChanged("IsUse");
+            }
+        }
+
+        /// <summary>
+        /// Источник порога
+        /// </summary>
+        public E_ThreasholdSourceType SourceType
+        {
+            get { return (E_ThreasholdSourceType)threasholdValueDescription.SourceType; }
+            set
+            {
+                threasholdValueDescription.SourceType = (int)value;
+                OnPropertyChanged("SourceType");
+            }
+        }
+
+        /// <summary>
+        /// Значение порога: число, либо обозначение параметра серии или результата функции расчёта
+        /// </summary>
+        public string Value
+        {
+            get { return threasholdValueDescription.Value; }
+            set
+            {
+                threasholdValueDescription.Value = value;
+                OnPropertyChanged("Value");
             }
         }
 
