@@ -7,7 +7,8 @@ using System.Windows.Data;
 namespace ControlLibrary.SpecialControls
 {
     /// <summary>
-    /// Поле ввода, привязанное к свойству "Путь1" или "Путь2" контекста данных по основному языку
+    /// Поле ввода, привязанное к свойству основного языка ("Путь1") или, если основной язык второй,
+    /// к его паре ("Путь2")
     /// </summary>
     public class LocalizationTextBox : TextBox
     {
@@ -15,7 +16,7 @@ namespace ControlLibrary.SpecialControls
             new PropertyMetadata(null, OnLocalizePropertyPathChanged));
 
         /// <summary>
-        /// Путь к свойству без номера языка
+        /// Путь к свойству первого языка
         /// </summary>
         public string LocalizePropertyPath
         {
@@ -32,8 +33,11 @@ namespace ControlLibrary.SpecialControls
                 BindingOperations.ClearBinding(textBox, TextProperty);
                 return;
             }
-            string suffix = LocalizationControls.MainLanguage == E_VisibleLanguage.Language1 ? "1" : "2";
-            textBox.SetBinding(TextProperty, new Binding(path + suffix) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            if (LocalizationControls.MainLanguage == E_VisibleLanguage.Language2 && path.EndsWith("1"))
+            {
+                path = path.Substring(0, path.Length - 1) + "2";
+            }
+            textBox.SetBinding(TextProperty, new Binding(path) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
         }
     }
 }

@@ -251,7 +251,7 @@ namespace MethodicConstructor.View.MatrixEdit
                             case E_ValueType.Digital:
                                 // Single value
                                 resTemplate.VisualTree = new FrameworkElementFactory(typeof(LocalizationTextBox));
-                                resTemplate.VisualTree.SetValue(LocalizationTextBox.LocalizePropertyPathProperty, string.Format("RecordResValues[{0}].TestValue", cl.ColumnDescription.Index));
+                                resTemplate.VisualTree.SetValue(LocalizationTextBox.LocalizePropertyPathProperty, string.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
                                 break;
                             case E_ValueType.Threshhold:
                                 // Threshold
