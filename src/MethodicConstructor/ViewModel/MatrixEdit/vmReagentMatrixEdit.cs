@@ -188,8 +188,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
         #region Public methods
         /// <summary>
         /// Checks each hand-edited row against the current auto-fill results. A row whose stored
-        /// results all match what the auto-fill functions give now has nothing left to keep, so it
-        /// is removed from matrix.Records and from userChangedRecords.
+        /// results all match what the auto-fill functions of every result column give now has
+        /// nothing left to keep, so it is removed from matrix.Records and from userChangedRecords.
         /// </summary>
         public void CheckUserChanges()
         {
@@ -259,6 +259,13 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                                     break;
                                 }
                             }
+                        }
+                        else
+                        {
+                            // A column without an auto-fill function has nothing to compare with,
+                            // so its hand-entered values keep the row.
+                            needRemove = false;
+                            break;
                         }
                     }
                     if (needRemove)
