@@ -357,6 +357,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             }
                         }
                         matrixRecord = new vmMatrixRecord(record, recordClauseValues, recordResValues, true);
+                        matrix.Records.Add(record);
                         // This adds to the field, not to the parameter of the same name. The
                         // parameter is the dictionary of stored records passed in by UpdateMatrix.
                         this.userChangedRecords.Add(matrixRecord);
