@@ -33,7 +33,7 @@ namespace MethodicConstructor.Helpers
             };
 
         /// <summary>
-        /// Типы дополнительных результатов функции расчёта
+        /// Типы дополнительных результатов функции расчёта и настраиваемых параметров (те, что понимает генератор кода расчёта)
         /// </summary>
         public static readonly List<KeyValuePair<E_ValueType, string>> CalculatedResultTypes =
             new List<KeyValuePair<E_ValueType, string>>

@@ -161,7 +161,7 @@ namespace MethodicConstructor.ViewModel
         }
 
         /// <summary>
-        /// Типы значений тестов и параметров с их названиями
+        /// Типы значений тестов с их названиями
         /// </summary>
         public static List<KeyValuePair<E_ValueType, string>> ValueTypes
         {
