@@ -28,6 +28,7 @@ namespace MethodicConstructor.ViewModel
         {
             DisplayName = "Группы методик";
             RecordName = "Группа методик";
+            SelectedGroup = null;
             // The list is reloaded after every save of the editor, its closing and every removal,
             // so other views are told of the groups at each reload.
             Records.CollectionChanged += Records_CollectionChanged;
@@ -52,7 +53,8 @@ namespace MethodicConstructor.ViewModel
         }
 
         /// <summary>
-        /// Выбранная группа; null - методики не показываются
+        /// Выбранная группа; null - показываются методики, не входящие ни в одну группу (их можно
+        /// перетащить в группу только отсюда)
         /// </summary>
         public MethodicGroup SelectedGroup
         {
@@ -61,15 +63,8 @@ namespace MethodicConstructor.ViewModel
             {
                 selectedGroup = value;
                 OnPropertyChanged<vmMethodicGroups>(o => o.SelectedGroup);
-                if (selectedGroup == null)
-                {
-                    GroupMethodics = null;
-                }
-                else
-                {
-                    long idGroup = selectedGroup.Id;
-                    GroupMethodics = new VirtualizingCollection<Methodic>(new DataAccess.Providers.ItemsProvider<Methodic>(o => o.IdMethodicGroup == idGroup));
-                }
+                long? idGroup = selectedGroup == null ? (long?)null : selectedGroup.Id;
+                GroupMethodics = new VirtualizingCollection<Methodic>(new DataAccess.Providers.ItemsProvider<Methodic>(o => o.IdMethodicGroup == idGroup));
             }
         }
 
