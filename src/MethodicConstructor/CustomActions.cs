@@ -44,6 +44,8 @@ namespace MethodicConstructor
                 vm = new vmAnalisysTemplateList();
                 App.MainViewModel.AddActiveWorkspace(vm);
             }
+            // An open list is brought forward, so the import is seen where it runs.
+            App.MainViewModel.SetActiveWorkspace(vm);
 
             vm.ImportAnalisysTemplateCommand.Execute(null);
 

@@ -63,6 +63,18 @@ namespace DataAccess.Providers
         }
 
         /// <summary>
+        /// Копирует файлы ресурса записи во временную папку и возвращает их полные пути, чтобы
+        /// изменённый список файлов записи можно было проверить и сохранить вместе с ними
+        /// </summary>
+        public static List<string> GetLocalFiles(IResourceOwner record)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            GetFiles(folder, record);
+            return Directory.GetFiles(folder).ToList();
+        }
+
+        /// <summary>
         /// Удаляет файлы ресурса с сервера и строку ресурса
         /// </summary>
         public static void DeleteFile(long idResource)

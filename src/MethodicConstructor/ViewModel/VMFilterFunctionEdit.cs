@@ -63,9 +63,10 @@ namespace MethodicConstructor.ViewModel
                 {
                     if (this.record.Resource != null && !string.IsNullOrEmpty(this.record.Resource.Name))
                     {
-                        // The resource name stores the file names joined by commas. The field is
-                        // set directly so that loading does not raise the change flag.
-                        fileNames = this.record.Resource.Name.Split(',').ToList();
+                        // The stored files are copied to a local folder, so that a changed list
+                        // can be checked and saved with them. The field is set directly so that
+                        // loading does not raise the change flag.
+                        fileNames = ResourceProvider.GetLocalFiles(this.record);
                     }
 
                     foreach (FilterFunctionParameter p in record.FilterFunctionParameters)

@@ -89,8 +89,10 @@ namespace MethodicConstructor.ViewModel
                 {
                     if (this.record.Resource != null && !string.IsNullOrEmpty(this.record.Resource.Name))
                     {
-                        // Поле задаётся напрямую, чтобы загрузка не считалась изменением файлов
-                        fileNames = this.record.Resource.Name.Split(',').ToList();
+                        // Хранимые файлы копируются в локальную папку, чтобы изменённый список можно было
+                        // проверить и сохранить вместе с ними. Поле задаётся напрямую, чтобы загрузка не
+                        // считалась изменением файлов
+                        fileNames = ResourceProvider.GetLocalFiles(this.record);
                     }
 
                     foreach (MatrixAutoFillEnumValue value in this.record.MatricesAutoFillEnumValue)
