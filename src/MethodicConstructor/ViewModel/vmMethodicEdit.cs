@@ -305,7 +305,7 @@ namespace MethodicConstructor.ViewModel
         void EventsManager_EnumerableValuesChanged(object sender, EventArgs e)
         {
             enumerableValues = EnumerableValue.All();
-            foreach (vmTestEdit test in tests)
+            foreach (vmTestEdit test in tests.Concat(calculatedTests))
             {
                 test.RefreshValues(enumerableValues);
             }
@@ -328,6 +328,7 @@ namespace MethodicConstructor.ViewModel
         #region Graphs and result processing
 
         private System.Collections.ObjectModel.ObservableCollection<vmGraphEdit> graphs;
+        private System.Collections.ObjectModel.ObservableCollection<vmTestEdit> calculatedTests;
         private int selectedGraphIndex = -1;
         private System.Collections.ObjectModel.ObservableCollection<FilterFunction> filterFunctions;
         private FilterFunction selectedFilterFunction;
@@ -345,6 +346,12 @@ namespace MethodicConstructor.ViewModel
                 graphs.Add(new vmGraphEdit(graph, Description));
             }
             selectedGraphIndex = graphs.Count > 0 ? 0 : -1;
+
+            calculatedTests = new System.Collections.ObjectModel.ObservableCollection<vmTestEdit>();
+            foreach (TestDescription test in Description.ResultCalculationFunction.CalculatedTests)
+            {
+                calculatedTests.Add(new vmTestEdit(test, enumerableValues));
+            }
 
             filterFunctions = new System.Collections.ObjectModel.ObservableCollection<FilterFunction>();
             filterFunctionParameterValues = new System.Collections.ObjectModel.ObservableCollection<vmFilterFunctionParameterValue>();
@@ -418,17 +425,37 @@ namespace MethodicConstructor.ViewModel
 
         #region Функция расчёта результатов
 
+        /// <summary>
+        /// Рассчитываемые исследования (строки как в таблице исследований, с возможными значениями)
+        /// </summary>
+        public System.Collections.ObjectModel.ObservableCollection<vmTestEdit> CalculatedTests
+        {
+            get { return calculatedTests; }
+        }
+
         public ObjectRelayCommand AddCalculatedTestCommand
         {
-            get { return new ObjectRelayCommand(o => Description.ResultCalculationFunction.CalculatedTests.Add(new TestDescription())); }
+            get { return new ObjectRelayCommand(OnAddCalculatedTestExecute); }
+        }
+
+        private void OnAddCalculatedTestExecute(object obj)
+        {
+            TestDescription test = new TestDescription();
+            Description.ResultCalculationFunction.CalculatedTests.Add(test);
+            calculatedTests.Add(new vmTestEdit(test, enumerableValues));
         }
 
         public RelayCommand<System.Collections.IEnumerable> DelCalculatedTestsCommand
         {
-            get
+            get { return new RelayCommand<System.Collections.IEnumerable>(OnDelCalculatedTestsExecute, IsAnySelected); }
+        }
+
+        private void OnDelCalculatedTestsExecute(System.Collections.IEnumerable selected)
+        {
+            foreach (vmTestEdit test in selected.OfType<vmTestEdit>().ToList())
             {
-                return new RelayCommand<System.Collections.IEnumerable>(
-                    o => RemoveSelected(Description.ResultCalculationFunction.CalculatedTests, o), IsAnySelected);
+                Description.ResultCalculationFunction.CalculatedTests.Remove(test.Test);
+                calculatedTests.Remove(test);
             }
         }
 
