@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using DataAccess.Entities;
 
@@ -14,18 +15,12 @@ namespace DataAccess.Managers
         public static void Remove(Methodic methodic)
         {
             long id = methodic.Id;
-            foreach (Test test in Test.All().Where(o => o.IdMethodic == id))
-            {
-                long idTest = test.Id;
-                TestAvailableValue.Delete(o => o.IdTest == idTest);
-            }
+            List<long> testIds = Test.All().Where(o => o.IdMethodic == id).Select(o => o.Id).ToList();
+            TestAvailableValue.Delete(o => testIds.Contains(o.IdTest));
             Test.Delete(o => o.IdMethodic == id);
             MethodicBiomaterial.Delete(o => o.IdMethodic == id);
-            foreach (Matrix matrix in Matrix.All().Where(o => o.IdMethodic == id))
-            {
-                long idMatrix = matrix.Id;
-                MatrixResultColumn.Delete(o => o.IdMatrix == idMatrix);
-            }
+            List<long> matrixIds = Matrix.All().Where(o => o.IdMethodic == id).Select(o => o.Id).ToList();
+            MatrixResultColumn.Delete(o => matrixIds.Contains(o.IdMatrix));
             Matrix.Delete(o => o.IdMethodic == id);
             Channel.Delete(o => o.IdMethodic == id);
             FilterFunctionParameterValue.Delete(o => o.IdMethodic == id);
