@@ -37,8 +37,8 @@ namespace Utilities.DataVirtualization
 
         private void Load()
         {
-            int count = itemsProvider.FetchCount();
-            items = new List<T>(itemsProvider.FetchRange(0, count));
+            // Всё сразу одним чтением: отдельный запрос числа элементов читал бы источник ещё раз
+            items = new List<T>(itemsProvider.FetchRange(0, int.MaxValue));
         }
 
         private List<T> Items
