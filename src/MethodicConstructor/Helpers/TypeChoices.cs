@@ -22,6 +22,29 @@ namespace MethodicConstructor.Helpers
             };
 
         /// <summary>
+        /// Типы значений тестов методики
+        /// </summary>
+        public static readonly List<KeyValuePair<E_ValueType, string>> ValueTypes =
+            new List<KeyValuePair<E_ValueType, string>>
+            {
+                new KeyValuePair<E_ValueType, string>(E_ValueType.NumericValue, "Числовой"),
+                new KeyValuePair<E_ValueType, string>(E_ValueType.StringValue, "Строковый"),
+                new KeyValuePair<E_ValueType, string>(E_ValueType.Enumerated, "Перечислимый"),
+                new KeyValuePair<E_ValueType, string>(E_ValueType.QuantitativeCategorial, "Количественно-категориальный")
+            };
+
+        /// <summary>
+        /// Виды реагентов
+        /// </summary>
+        public static readonly List<KeyValuePair<E_ReagentType, string>> ReagentTypes =
+            new List<KeyValuePair<E_ReagentType, string>>
+            {
+                new KeyValuePair<E_ReagentType, string>(E_ReagentType.Main, "Основной"),
+                new KeyValuePair<E_ReagentType, string>(E_ReagentType.Calibrator, "Калибратор"),
+                new KeyValuePair<E_ReagentType, string>(E_ReagentType.Control, "Контроль")
+            };
+
+        /// <summary>
         /// Типы рассчитываемых исследований (те, что понимает генератор кода расчёта)
         /// </summary>
         public static readonly List<KeyValuePair<E_ValueType, string>> CalculatedTestTypes =

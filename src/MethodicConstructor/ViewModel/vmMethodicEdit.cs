@@ -34,21 +34,6 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         private List<EnumerableValue> enumerableValues;
 
-        private static readonly List<KeyValuePair<E_ValueType, string>> valueTypes = new List<KeyValuePair<E_ValueType, string>>()
-        {
-            new KeyValuePair<E_ValueType, string>(E_ValueType.NumericValue, "Числовой"),
-            new KeyValuePair<E_ValueType, string>(E_ValueType.StringValue, "Строковый"),
-            new KeyValuePair<E_ValueType, string>(E_ValueType.Enumerated, "Перечислимый"),
-            new KeyValuePair<E_ValueType, string>(E_ValueType.QuantitativeCategorial, "Количественно-категориальный")
-        };
-
-        private static readonly List<KeyValuePair<E_ReagentType, string>> reagentTypes = new List<KeyValuePair<E_ReagentType, string>>()
-        {
-            new KeyValuePair<E_ReagentType, string>(E_ReagentType.Main, "Основной"),
-            new KeyValuePair<E_ReagentType, string>(E_ReagentType.Calibrator, "Калибратор"),
-            new KeyValuePair<E_ReagentType, string>(E_ReagentType.Control, "Контроль")
-        };
-
         #endregion
 
         public vmMethodicEdit(Methodic methodic)
@@ -158,22 +143,6 @@ namespace MethodicConstructor.ViewModel
                 DeviceModel device = description.MethodicCmptGroup.DeviceInfo;
                 return device == null ? new List<string>() : device.Channels.Select(o => o.Designation).ToList();
             }
-        }
-
-        /// <summary>
-        /// Типы значений тестов с их названиями
-        /// </summary>
-        public static List<KeyValuePair<E_ValueType, string>> ValueTypes
-        {
-            get { return valueTypes; }
-        }
-
-        /// <summary>
-        /// Виды реагентов с их названиями
-        /// </summary>
-        public static List<KeyValuePair<E_ReagentType, string>> ReagentTypes
-        {
-            get { return reagentTypes; }
         }
 
         #endregion
