@@ -36,11 +36,19 @@ namespace DataAccess.Controllers
             MethodicCmptGroup group = methodic.IdMethodicCmptGroup == null ? null : MethodicCmptGroup.SingleOrDefault(o => o.Id == methodic.IdMethodicCmptGroup.Value);
             if (group != null)
             {
-                description.MethodicCmptGroup.Id = group.Id;
-                description.MethodicCmptGroup.Name = group.Name1;
-                description.MethodicCmptGroup.DeviceInfo = DeviceModelManager.GetDeviceModel(group.DeviceModelName);
+                SetCmptGroup(description, group);
             }
             return description;
+        }
+
+        /// <summary>
+        /// Задаёт описанию методики группу совместимости (null - без группы) и модель прибора этой группы
+        /// </summary>
+        public static void SetCmptGroup(MethodicDescription description, MethodicCmptGroup group)
+        {
+            description.MethodicCmptGroup.Id = group == null ? 0 : group.Id;
+            description.MethodicCmptGroup.Name = group == null ? null : group.Name1;
+            description.MethodicCmptGroup.DeviceInfo = group == null ? null : DeviceModelManager.GetDeviceModel(group.DeviceModelName);
         }
 
         /// <summary>

@@ -7,7 +7,6 @@ using CommonLib;
 using DataAccess.Controllers;
 using DataAccess.Entities;
 using DeviceDriverLib;
-using DeviceManager;
 using MethodicConstructor.View;
 using MethodicDescriptionLib;
 using Utilities.MVVM;
@@ -93,9 +92,7 @@ namespace MethodicConstructor.ViewModel
             set
             {
                 selectedCmptGroup = value;
-                description.MethodicCmptGroup.Id = value == null ? 0 : value.Id;
-                description.MethodicCmptGroup.Name = value == null ? null : value.Name1;
-                description.MethodicCmptGroup.DeviceInfo = value == null ? null : DeviceModelManager.GetDeviceModel(value.DeviceModelName);
+                MethodicController.SetCmptGroup(description, value);
                 OnPropertyChanged(o => o.SelectedCmptGroup);
                 OnPropertyChanged(o => o.ChannelDesignations);
             }
