@@ -354,7 +354,7 @@ namespace MethodicConstructor.ViewModel
         private void AddGraph()
         {
             int number = Description.Graphs.Count + 1;
-            while (IsGraphDesignationUsed(String.Format("G{0}", number)))
+            while (Description.Graphs.Any(o => o.Designation == String.Format("G{0}", number)))
             {
                 number++;
             }
@@ -363,16 +363,6 @@ namespace MethodicConstructor.ViewModel
             graphs.Add(new vmGraphEdit(graph, Description));
             selectedGraphIndex = graphs.Count - 1;
             OnPropertyChanged("SelectedGraphIndex");
-        }
-
-        private bool IsGraphDesignationUsed(string designation)
-        {
-            foreach (var graph in Description.Graphs)
-            {
-                if (graph.Designation == designation)
-                    return true;
-            }
-            return false;
         }
 
         /// <summary>
@@ -449,14 +439,7 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         private static void RemoveSelected<T>(System.Collections.ObjectModel.ObservableCollection<T> items, System.Collections.IEnumerable selected) where T : class
         {
-            var removed = new List<T>();
-            foreach (var o in selected)
-            {
-                var item = o as T;
-                if (item != null)
-                    removed.Add(item);
-            }
-            foreach (var item in removed)
+            foreach (T item in selected.OfType<T>().ToList())
             {
                 items.Remove(item);
             }
