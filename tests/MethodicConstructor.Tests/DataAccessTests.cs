@@ -79,6 +79,27 @@ namespace MethodicConstructor.Tests
         }
 
         [Fact]
+        public void Save_WritesOnlyTheColumnsChangedInThatCopy()
+        {
+            // Screens keep their own copies of a row: each save keeps what the others changed.
+            Methodic methodic = new Methodic { Name1 = tag, Status = 1 };
+            methodic.Save();
+            Methodic first = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
+            Methodic second = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
+
+            first.Status = 2;
+            first.Save();
+            second.IdMethodicGroup = 3;
+            second.Save();
+            methodic.Save();
+
+            Methodic stored = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
+            Assert.Equal(2, stored.Status);
+            Assert.Equal(3L, stored.IdMethodicGroup);
+            stored.Delete();
+        }
+
+        [Fact]
         public void StaticQueries_AllSingleOrDefaultExistsSingleOrNewDelete()
         {
             MethodicGroup first = new MethodicGroup { Name1 = tag, Name2 = "a" };

@@ -13,7 +13,7 @@ namespace DataAccess.Entities
     public abstract class ActiveRecord<T> : INotifyPropertyChanged, IChangeTracking where T : ActiveRecord<T>, new()
     {
         private long id;
-        private bool isDirty;
+        private readonly HashSet<string> changedColumns = new HashSet<string>();
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -75,14 +75,14 @@ namespace DataAccess.Entities
         #region Запись
 
         /// <summary>
-        /// Добавляет запись (Id = 0) или обновляет сохранённую
+        /// Добавляет запись (Id = 0) или записывает в сохранённую столбцы, изменённые после чтения или сохранения
         /// </summary>
         public void Save()
         {
             if (id == 0)
                 MethodicConstructorDB.DefaultProvider.Insert(this);
             else
-                MethodicConstructorDB.DefaultProvider.Update(this);
+                MethodicConstructorDB.DefaultProvider.Update(this, changedColumns);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace DataAccess.Entities
         /// </summary>
         public bool IsDirty()
         {
-            return isDirty;
+            return changedColumns.Count > 0;
         }
 
         #endregion
@@ -113,26 +113,26 @@ namespace DataAccess.Entities
         }
 
         /// <summary>
-        /// Присваивает значение столбца; при изменении отмечает запись изменённой и сообщает об этом
+        /// Присваивает значение столбца; при изменении отмечает столбец изменённым и сообщает об этом
         /// </summary>
         protected void SetValue<TValue>(ref TValue field, TValue value, string propertyName)
         {
             if (!EqualityComparer<TValue>.Default.Equals(field, value))
             {
                 field = value;
-                isDirty = true;
+                changedColumns.Add(propertyName);
                 OnPropertyChanged(propertyName);
             }
         }
 
         bool IChangeTracking.IsChanged
         {
-            get { return isDirty; }
+            get { return changedColumns.Count > 0; }
         }
 
         void IChangeTracking.AcceptChanges()
         {
-            isDirty = false;
+            changedColumns.Clear();
         }
 
         /// <summary>

@@ -118,12 +118,16 @@ namespace SubSonic.DataProviders
         }
 
         /// <summary>
-        /// Записывает все столбцы записи в строку с её Id; возвращает число изменённых строк
+        /// Записывает данные столбцы записи в строку с её Id (без столбцов - ничего); возвращает число изменённых строк
         /// </summary>
-        public int Update(object record)
+        public int Update(object record, ICollection<string> changedColumns)
         {
             Type type = record.GetType();
-            List<PropertyInfo> columns = RecordMapper.GetColumns(type).Where(p => p.Name != RecordMapper.KeyColumn).ToList();
+            List<PropertyInfo> columns = RecordMapper.GetColumns(type).Where(p => p.Name != RecordMapper.KeyColumn && changedColumns.Contains(p.Name)).ToList();
+            if (columns.Count == 0)
+            {
+                return 0;
+            }
             List<object> values = columns.Select(p => p.GetValue(record, null)).ToList();
             values.Add(type.GetProperty(RecordMapper.KeyColumn).GetValue(record, null));
             string sql = string.Format("UPDATE {0} SET {1} WHERE {2} = @p{3}",
