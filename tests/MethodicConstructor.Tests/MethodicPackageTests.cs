@@ -26,7 +26,7 @@ namespace MethodicConstructor.Tests
             var matrix = new ResultInterpretationMatrixDescription() { Name = "Образцы" };
             matrix.ResultColumns.Add(new ResultInterpretationMatrixResultColumnDescription() { Test = test });
             description.SampleMatrices.Add(matrix);
-            var methodic = new Methodic() { Name1 = "ВИЧ", Name2 = "HIV", Status = (int)E_MethodicStatus.CompleteForPublish, Description = MethodicController.Serialize(description) };
+            var methodic = new Methodic() { Name1 = "ВИЧ", Name2 = "HIV", Status = (int)E_MethodicStatus.CompleteForPublish, IdFilterFunction = 4, Description = MethodicController.Serialize(description) };
             string file = Path.Combine(Path.GetTempPath(), "package-test" + MethodicPackage.FileExtension);
 
             MethodicPackage.FromMethodic(methodic).Write(file);
@@ -37,6 +37,7 @@ namespace MethodicConstructor.Tests
 
             Assert.Equal(new[] { "ВИЧ", "HIV" }, new[] { imported.Name1, imported.Name2 });
             Assert.Equal((int)E_MethodicStatus.CompleteForPublish, imported.Status);
+            Assert.Equal(4L, imported.IdFilterFunction);
             Assert.Equal(0, imported.Id);
             Assert.Equal(MethodicController.Serialize(description), MethodicController.Serialize(back));
             Assert.Same(back.Tests[0], back.SampleMatrices[0].ResultColumns[0].Test);

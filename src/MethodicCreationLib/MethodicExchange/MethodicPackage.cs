@@ -41,6 +41,12 @@ namespace MethodicCreationLib.MethodicExchange
         [DataMember(Order = 3)]
         public string Description { get; set; }
 
+        /// <summary>
+        /// Функция фильтрации методики
+        /// </summary>
+        [DataMember(Order = 4)]
+        public long? IdFilterFunction { get; set; }
+
         #endregion
 
         #region Methods
@@ -54,6 +60,7 @@ namespace MethodicCreationLib.MethodicExchange
             package.Name1 = methodic.Name1;
             package.Name2 = methodic.Name2;
             package.Status = methodic.Status;
+            package.IdFilterFunction = methodic.IdFilterFunction;
             package.Description = MethodicController.Serialize(MethodicController.Load(methodic));
             return package;
         }
@@ -67,6 +74,7 @@ namespace MethodicCreationLib.MethodicExchange
             methodic.Name1 = Name1;
             methodic.Name2 = Name2;
             methodic.Status = Status;
+            methodic.IdFilterFunction = IdFilterFunction;
             return methodic;
         }
 
