@@ -60,6 +60,10 @@ namespace MethodicConstructor.Tests
             Assert.Contains("Public Ratio As Double", classes);
             Assert.Contains("Public P1 As GraphPoint", classes);
             Assert.Contains("Public Fam As RunDataForChannel", classes);
+            Assert.Contains("srcRunResults.RunValues = New RunData", generated);
+            Assert.Contains("srcRunResults.Reagents = New ReagentsData", generated);
+            Assert.Contains("srcRunResults.OldCalibratorResults = New OldCalibratorsData", generated);
+            Assert.DoesNotContain("srcRunResults.Samples = New", generated);
             Assert.Contains("Dim channelsDeviceValue As Dictionary(Of String, Object)", generated);
             Assert.Contains("srcRunResults.RunValues.Fam.Threshold = channelsDeviceValue(\"Fam\")", generated);
             Assert.Contains("ReagentValues(\"K1\") Is Nothing AndAlso", generated);

@@ -1426,6 +1426,12 @@ namespace MethodicConstructor.CodeGeneration
 			if (codeGenerationContext.RunResultsData != null)
 			{
 				sb.AppendLine(String.Format("{0}Dim {1} As RunResultsData = New RunResultsData", prefix, name));
+				// Члены RunResultsData объявлены без New: создаются все, кроме массивов
+				foreach (Prop member in codeGenerationContext.RunResultsData)
+				{
+					if (!member.PropType.EndsWith("()"))
+						sb.AppendLine(String.Format("{0}{1}.{2} = New {3}", prefix, name, member.PropName, member.PropType));
+				}
 				sb.AppendLine();
 
 				List<string> channelNames;
