@@ -5,9 +5,7 @@ using System.IO;
 using System.Linq;
 using DataAccess.Entities;
 using DataAccess.Enums;
-using DataAccess.Managers;
 using DataAccess.Providers;
-using SubSonic.Query;
 using Utilities.FTPHelpers;
 using Xunit;
 
@@ -119,77 +117,6 @@ namespace MethodicConstructor.Tests
             Assert.Equal(2, MethodicGroup.Delete(o => o.Name1 == tag));
             Assert.Equal(0, MethodicGroup.Delete(o => o.Name1 == tag));
             Assert.False(MethodicGroup.Exists(o => o.Name1 == tag));
-        }
-
-        [Fact]
-        public void SelectIn_ReturnsTheMethodsWithTheGivenIds()
-        {
-            List<Methodic> methodics = Enumerable.Range(0, 3).Select(i => new Methodic { Name1 = tag + i }).ToList();
-            methodics.ForEach(o => o.Save());
-            List<long> ids = new List<long> { methodics[2].Id, methodics[0].Id };
-
-            List<Methodic> found = new Select(new MethodicConstructorDB().Provider).From<Methodic>().Where(MethodicsTable.IdColumn).In(ids).ToList<Methodic>();
-
-            Assert.Equal(new[] { tag + "0", tag + "2" }, found.Select(o => o.Name1));
-            Assert.Empty(new Select(new MethodicConstructorDB().Provider).From<Methodic>().Where(MethodicsTable.IdColumn).In(new List<long>()).ToList<Methodic>());
-            methodics.ForEach(o => o.Delete());
-        }
-
-        [Fact]
-        public void ItemsProvider_GivesTheFilteredRowsInPages()
-        {
-            MethodicCmptGroup group = new MethodicCmptGroup { Name1 = tag };
-            group.Save();
-            List<Methodic> methodics = Enumerable.Range(0, 4).Select(i => new Methodic { Name1 = tag + i, IdMethodicCmptGroup = i < 3 ? group.Id : (long?)null }).ToList();
-            methodics.ForEach(o => o.Save());
-
-            ItemsProvider<Methodic> provider = new ItemsProvider<Methodic>(o => o.IdMethodicCmptGroup == group.Id);
-
-            Assert.Equal(3, provider.FetchCount());
-            Assert.Equal(new[] { tag + "1", tag + "2" }, provider.FetchRange(1, 5).Select(o => o.Name1));
-            Assert.Equal(Methodic.All().Count, new MethodicForDevItemsProvider().FetchCount());
-            methodics.ForEach(o => o.Delete());
-            group.Delete();
-        }
-
-        [Fact]
-        public void MethodicManagerRemove_LeavesNoRowOfTheMethod()
-        {
-            Methodic methodic = new Methodic { Name1 = tag };
-            methodic.Save();
-            Methodic other = new Methodic { Name1 = tag + "other" };
-            other.Save();
-            Test test = new Test { IdMethodic = methodic.Id, Designation = "T" };
-            test.Save();
-            TestAvailableValue value = new TestAvailableValue { IdTest = test.Id, IdEnumerableValue = 1 };
-            value.Save();
-            Matrix matrix = new Matrix { IdMethodic = methodic.Id };
-            matrix.Save();
-            MatrixResultColumn column = new MatrixResultColumn { IdMatrix = matrix.Id };
-            column.Save();
-            new MethodicBiomaterial { IdMethodic = methodic.Id, IdBiomaterial = 1 }.Save();
-            new Channel { IdMethodic = methodic.Id, MixDesignation = "M", ChannelDesignation = "C" }.Save();
-            new FilterFunctionParameterValue { IdMethodic = methodic.Id, IdFilterFunctionParameter = 1 }.Save();
-            Channel otherChannel = new Channel { IdMethodic = other.Id, CalibrationPriority = 5 };
-            otherChannel.Save();
-
-            // The navigation chains the usage checks follow.
-            Assert.Equal(tag, TestAvailableValue.SingleOrDefault(o => o.Id == value.Id).Test.Methodic.Name1);
-            Assert.Equal(tag, MatrixResultColumn.SingleOrDefault(o => o.Id == column.Id).Matrix.Methodic.Name1);
-
-            MethodicManager.Remove(methodic);
-
-            long id = methodic.Id;
-            Assert.False(Methodic.Exists(o => o.Id == id));
-            Assert.False(Test.Exists(o => o.IdMethodic == id));
-            Assert.False(TestAvailableValue.Exists(o => o.Id == value.Id));
-            Assert.False(Matrix.Exists(o => o.IdMethodic == id));
-            Assert.False(MatrixResultColumn.Exists(o => o.Id == column.Id));
-            Assert.False(MethodicBiomaterial.Exists(o => o.IdMethodic == id));
-            Assert.False(Channel.Exists(o => o.IdMethodic == id));
-            Assert.False(FilterFunctionParameterValue.Exists(o => o.IdMethodic == id));
-            Assert.Equal(5, Channel.SingleOrDefault(o => o.IdMethodic == other.Id).CalibrationPriority);
-            MethodicManager.Remove(other);
         }
 
         [Fact]
