@@ -19,11 +19,6 @@ namespace DataAccess.Providers
             filter = where.Compile();
         }
 
-        public int FetchCount()
-        {
-            return ActiveRecord<T>.All().Count(filter);
-        }
-
         public IList<T> FetchRange(int startIndex, int count)
         {
             return ActiveRecord<T>.All().Where(filter).Skip(startIndex).Take(count).ToList();

@@ -9,11 +9,6 @@ namespace Utilities.DataVirtualization
     public interface IItemsProvider<T>
     {
         /// <summary>
-        /// Количество элементов в источнике
-        /// </summary>
-        int FetchCount();
-
-        /// <summary>
         /// Элементы источника начиная с startIndex, не более count штук
         /// </summary>
         IList<T> FetchRange(int startIndex, int count);
