@@ -39,11 +39,6 @@ namespace FunctionsManager
         public string DisplayName
         {
             get { return displayName; }
-            set
-            {
-                displayName = value;
-                OnPropertyChanged("DisplayName");
-            }
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 // Stand-in for the Wintellect.PowerCollections library: an unordered set of distinct items.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Wintellect.PowerCollections
@@ -7,7 +6,7 @@ namespace Wintellect.PowerCollections
     /// <summary>
     /// Множество различных элементов (сравнение по Equals)
     /// </summary>
-    public class Set<T> : IEnumerable<T>
+    public class Set<T>
     {
         private readonly HashSet<T> items = new HashSet<T>();
 
@@ -22,16 +21,6 @@ namespace Wintellect.PowerCollections
         public bool Contains(T item)
         {
             return items.Contains(item);
-        }
-
-        public IEnumerator<T> GetEnumerator()
-        {
-            return items.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 }

@@ -49,17 +49,5 @@ namespace DataAccess.Entities
         }
 
         #endregion
-
-        #region Связанные записи
-
-        /// <summary>
-        /// Методика
-        /// </summary>
-        public Methodic Methodic
-        {
-            get { return Methodic.SingleOrDefault(o => o.Id == IdMethodic); }
-        }
-
-        #endregion
     }
 }

@@ -23,14 +23,6 @@ namespace SubSonic.DataProviders
         }
 
         /// <summary>
-        /// Строка подключения
-        /// </summary>
-        public string ConnectionString
-        {
-            get { return connectionString; }
-        }
-
-        /// <summary>
         /// Открывает новое подключение к базе; исключение, если подключиться не удалось
         /// </summary>
         public DbConnection OpenConnection()

@@ -15,14 +15,6 @@ namespace Utilities.SpecialCollections
         private readonly List<T> removedItems = new List<T>();
 
         /// <summary>
-        /// Добавленные элементы
-        /// </summary>
-        public IList<T> AddedItems
-        {
-            get { return new List<T>(addedItems); }
-        }
-
-        /// <summary>
         /// Элементы, которые нужно сохранить: добавленные и изменённые
         /// </summary>
         public IList<T> ChangedItems
