@@ -54,10 +54,6 @@ namespace ControlLibrary.FileControls
         private static Button CreateButton(string toolTip, Style style, RoutedEventHandler click)
         {
             Button button = new Button { ToolTip = toolTip, Style = style, Margin = new Thickness(2) };
-            if (style == null)
-            {
-                button.Content = toolTip;
-            }
             button.Click += click;
             return button;
         }

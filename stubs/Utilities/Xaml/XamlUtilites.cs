@@ -11,8 +11,7 @@ namespace Utilities.Xaml
         /// </summary>
         public static T GetResource<T>(string dictionaryUri, string key)
         {
-            string uri = dictionaryUri.StartsWith("/") ? dictionaryUri : "/" + dictionaryUri;
-            var dictionary = new ResourceDictionary { Source = new Uri(uri, UriKind.Relative) };
+            var dictionary = new ResourceDictionary { Source = new Uri("/" + dictionaryUri, UriKind.Relative) };
             return (T) dictionary[key];
         }
     }
