@@ -9,7 +9,7 @@ namespace MethodicConstructor.Tests
 {
     /// <summary>
     /// The rows of the compatibility-group editor: one cell per device channel, in use only where the
-    /// mix has a Channel row (J11).
+    /// mix has a Channel row, whose calibration priority the editor sets.
     /// </summary>
     public class CalibrationPriorityTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace MethodicConstructor.Tests
 {
     /// <summary>
-    /// The method editor's store (J5a): MethodicController.Save / Load and MethodicManager.Remove against
+    /// The method editor's store: MethodicController.Save / Load and MethodicManager.Remove against
     /// the PostgreSQL test database, with the rows the usage checks of the dictionaries look for.
     /// </summary>
     public class MethodicControllerTests : IDisposable
@@ -104,7 +104,8 @@ namespace MethodicConstructor.Tests
             Assert.Same(loaded.Reagents[0], loaded.ReagentMatrices.Single().ResultColumns.Single().Reagent);
             Assert.Same(enumTest, loaded.SampleMatrices.Single().ResultColumns.Single().Test);
 
-            // The lookups of J14, J15, J13 and J11/J12.
+            // The rows that the delete checks of values, biomaterials and auto-fill functions follow to the
+            // method's name, the compatibility-group editor's channels and the filter parameter values.
             Assert.Equal(tag, TestAvailableValue.SingleOrDefault(o => o.IdEnumerableValue == value2.Id).Test.Methodic.Name1);
             Assert.Equal(tag, MethodicBiomaterial.SingleOrDefault(o => o.IdBiomaterial == biomaterial.Id).Methodic.Name1);
             MatrixResultColumn column = MatrixResultColumn.SingleOrDefault(o => o.IdMatrixAutoFill == autoFill.Id);
