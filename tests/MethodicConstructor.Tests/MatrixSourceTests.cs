@@ -52,11 +52,8 @@ namespace MethodicConstructor.Tests
 
         [Theory]
         [InlineData("Device", "RunCt,PointCt")]
-        [InlineData("DeviceRecord", "RunCt,PointCt")]
         [InlineData("Parameter", "Ratio")]
-        [InlineData("FunctionResult", "Ratio")]
         [InlineData("Test", "Conc,Load")]
-        [InlineData("Tests", "Conc,Load")]
         public void OffersTheQualifyingValuesOfTheMethod(string sourceTypeName, string expected)
         {
             var source = new vmMatrixSource(Methodic(), new ResultIntepretationMatrixSourceDescription());

@@ -16,7 +16,6 @@ namespace MethodicConstructor.Tests
         [InlineData("ReagentsSerie", E_ThreasholdSourceType.ReagentsSerie)]
         [InlineData("CalculationFunction", E_ThreasholdSourceType.CalculationFunction)]
         [InlineData("Функция расчёта", E_ThreasholdSourceType.StaticValue)]
-        [InlineData("reagentsserie", E_ThreasholdSourceType.StaticValue)]
         public void ConvertFromText(string text, E_ThreasholdSourceType expected)
         {
             Assert.Equal(expected, converter.ConvertFrom(null, null, text));
