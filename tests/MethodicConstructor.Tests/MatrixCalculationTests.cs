@@ -1,6 +1,5 @@
-using System.IO;
-using System.Runtime.Serialization;
 using CalculationLib.MatrixAutoFill;
+using DataAccess.Controllers;
 using DeviceDriverLib;
 using DeviceManager;
 using MethodicDescriptionLib;
@@ -111,11 +110,7 @@ namespace MethodicConstructor.Tests
             matrix.Records.Add(record);
             methodic.ReagentMatrices.Add(matrix);
 
-            var serializer = new DataContractSerializer(typeof(MethodicDescription), null, int.MaxValue, false, true, null);
-            var stream = new MemoryStream();
-            serializer.WriteObject(stream, methodic);
-            stream.Position = 0;
-            var loaded = (MethodicDescription)serializer.ReadObject(stream);
+            var loaded = MethodicController.Deserialize(MethodicController.Serialize(methodic));
 
             var loadedTest = loaded.Tests[0];
             var loadedMatrix = loaded.ReagentMatrices[0];

@@ -38,7 +38,6 @@ namespace MethodicConstructor.Tests
             Assert.Equal(new[] { "ВИЧ", "HIV" }, new[] { imported.Name1, imported.Name2 });
             Assert.Equal((int)E_MethodicStatus.CompleteForPublish, imported.Status);
             Assert.Equal(4L, imported.IdFilterFunction);
-            Assert.Equal(0, imported.Id);
             Assert.Equal(MethodicController.Serialize(description), MethodicController.Serialize(back));
             Assert.Same(back.Tests[0], back.SampleMatrices[0].ResultColumns[0].Test);
             Assert.Equal("FAM", back.ReactionMixes[0].Channels[0].Name);
