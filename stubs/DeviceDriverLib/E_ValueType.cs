@@ -18,9 +18,9 @@ namespace DeviceDriverLib
         /// <summary>Значение из перечня (справочника значений тестов)</summary>
         Enumerated = 2,
         Enum = 2,
+        Threshhold = 2,
 
         /// <summary>Количественно-категориальное значение (по порогам)</summary>
         QuantitativeCategorial = 3,
-        Threshhold = 3
     }
 }
