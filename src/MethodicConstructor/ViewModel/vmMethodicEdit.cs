@@ -459,9 +459,11 @@ namespace MethodicConstructor.ViewModel
             {
                 if (App.AppFolderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
+                    // Calculator.vb пишется, только если его в папке ещё нет: в нём код пользователя
+                    string path = App.AppFolderBrowserDialog.SelectedPath;
                     MethodicConstructor.CodeGeneration.CalcFunctionCodeGenerator.GenerateCode(Description,
                         new System.Collections.ObjectModel.ObservableCollection<Biomaterial>(Biomaterial.All()),
-                        App.AppFolderBrowserDialog.SelectedPath, true);
+                        path, !System.IO.File.Exists(String.Format(@"{0}\Calculator.vb", path)));
                 }
             }
             catch (Exception ex)
