@@ -140,6 +140,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 matrix.ClauseColumns.Clear();
                 matrix.ResultColumns.Clear();
                 matrix.Records.Clear();
+                userChangedRecords.Clear();
                 matrixClauseColumns.Clear();
                 matrixResultColumns.Clear();
                 matrixRecords.Clear();
@@ -326,6 +327,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 // matrix.Records is cleared here and filled again only with hand-edited records,
                 // in the loop below or later by matrixRecord_RecordResultValueChanged.
                 matrix.Records.Clear();
+                this.userChangedRecords.Clear();
                 matrixRecords.Clear();
                 for (long i = 0; i < totalVariantsCnt; ++i)
                 {

@@ -39,6 +39,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 matrix.ClauseColumns.Clear();
                 matrix.ResultColumns.Clear();
                 matrix.Records.Clear();
+                userChangedRecords.Clear();
                 matrixClauseColumns.Clear();
                 matrixResultColumns.Clear();
                 matrixRecords.Clear();
