@@ -65,8 +65,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             }
         }
         /// <summary>
-        /// Exceptions are wrapped in UnknownException and not thrown again. This does not mark the
-        /// structure as out of date.
+        /// Exceptions are wrapped in UnknownException and not thrown again.
         /// </summary>
         protected void OnDelSourceExecute(vmMatrixSource source)
         {
@@ -76,6 +75,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 matrix.SourceData.Remove(source.MatrixSource);
                 source.MatrixSource.PropertyChanged -= MatrixSource_PropertyChanged;
                 source.PropertyChanged -= vmMatrixSource_PropertyChanged;
+                IsNeedUpdateStructure = true;
             }
             catch (Exception ex)
             {
