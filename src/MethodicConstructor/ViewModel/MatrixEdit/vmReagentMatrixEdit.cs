@@ -219,8 +219,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             ResultValue rv;
                             try
                             {
-                                // If the function throws, the result counts as no result, and this
-                                // column does not keep the row.
+                                // If the function throws, the result counts as no result.
                                 rv = resColumn.MatrixAutoFill.MakeValue(sourceValues, resColumn.ColumnDescription.Test.Id);
                             }
                             catch (Exception e)
@@ -231,11 +230,12 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             {
                                 if (resColumn.ColumnDescription.Test.TestType == E_ValueType.Enum)
                                 {
-                                    // A result that has no available value to map to is skipped
-                                    // for this column. It neither keeps nor removes the row.
+                                    // A result that has no available value to map to is no
+                                    // result either, and keeps the row.
                                     if (!resColumn.MatrixAutoFillValuesDict.ContainsKey(rv.Value1))
                                     {
-                                        continue;
+                                        needRemove = false;
+                                        break;
                                     }
                                     if (record.RecordResValues[resColumn.Index].IdAvailableValue != resColumn.MatrixAutoFillValuesDict[rv.Value1])
                                     {
@@ -259,6 +259,13 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                                     needRemove = false;
                                     break;
                                 }
+                            }
+                            else
+                            {
+                                // With no result there is nothing to compare with, so the
+                                // hand-entered values keep the row.
+                                needRemove = false;
+                                break;
                             }
                         }
                         else
