@@ -61,20 +61,21 @@ namespace MethodicConstructor.ViewModel
 
                 if (record != null)
                 {
-                    if (this.record.Resource != null && !string.IsNullOrEmpty(this.record.Resource.Name))
-                    {
-                        // The stored files are copied to a local folder, so that a changed list
-                        // can be checked and saved with them. The field is set directly so that
-                        // loading does not raise the change flag.
-                        fileNames = ResourceProvider.GetLocalFiles(this.record);
-                    }
-
                     foreach (FilterFunctionParameter p in record.FilterFunctionParameters)
                     {
                         parameters.Add(p);
                         // The collection is reset after each add, so loaded parameters do not
                         // count as new and are not saved again unless edited.
                         parameters.ResetToNonChanges();
+                    }
+
+                    if (this.record.Resource != null && !string.IsNullOrEmpty(this.record.Resource.Name))
+                    {
+                        // The stored files are copied to a local folder, so that a changed list
+                        // can be checked and saved with them. The field is set directly so that
+                        // loading does not raise the change flag. The parameters are loaded
+                        // first, so a file server failure does not leave them empty.
+                        fileNames = ResourceProvider.GetLocalFiles(this.record);
                     }
                 }
             }

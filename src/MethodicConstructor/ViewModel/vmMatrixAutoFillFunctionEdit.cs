@@ -87,17 +87,18 @@ namespace MethodicConstructor.ViewModel
 
                 if (record != null)
                 {
+                    foreach (MatrixAutoFillEnumValue value in this.record.MatricesAutoFillEnumValue)
+                    {
+                        enumValues.Add(new vmMatrixAutoFillEnum(value, enumerableValues));
+                    }
+
                     if (this.record.Resource != null && !string.IsNullOrEmpty(this.record.Resource.Name))
                     {
                         // Хранимые файлы копируются в локальную папку, чтобы изменённый список можно было
                         // проверить и сохранить вместе с ними. Поле задаётся напрямую, чтобы загрузка не
-                        // считалась изменением файлов
+                        // считалась изменением файлов. Коды загружаются раньше: сбой файлового сервера
+                        // не должен оставить их пустыми (сохранение удалило бы их)
                         fileNames = ResourceProvider.GetLocalFiles(this.record);
-                    }
-
-                    foreach (MatrixAutoFillEnumValue value in this.record.MatricesAutoFillEnumValue)
-                    {
-                        enumValues.Add(new vmMatrixAutoFillEnum(value, enumerableValues));
                     }
                 }
             }
