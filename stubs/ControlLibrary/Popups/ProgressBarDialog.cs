@@ -28,7 +28,6 @@ namespace ControlLibrary.Popups
             window = new Window
             {
                 Content = new Border { BorderBrush = Brushes.Gray, BorderThickness = new Thickness(1), Child = panel },
-                Topmost = true,
                 ShowInTaskbar = false,
                 ResizeMode = ResizeMode.NoResize,
                 WindowStyle = WindowStyle.None,
