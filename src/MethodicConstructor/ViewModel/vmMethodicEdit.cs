@@ -365,20 +365,6 @@ namespace MethodicConstructor.ViewModel
             OnPropertyChanged("SelectedGraphIndex");
         }
 
-        /// <summary>
-        /// Удалить график (параметр - его vmGraphEdit)
-        /// </summary>
-        public RelayCommand<vmGraphEdit> DelGraphCommand
-        {
-            get { return new RelayCommand<vmGraphEdit>(OnDelGraphExecute, o => o != null); }
-        }
-
-        private void OnDelGraphExecute(vmGraphEdit graphEdit)
-        {
-            Description.Graphs.Remove(graphEdit.Graph);
-            graphs.Remove(graphEdit);
-        }
-
         #region Функция расчёта результатов
 
         /// <summary>
@@ -633,22 +619,6 @@ namespace MethodicConstructor.ViewModel
         }
 
         /// <summary>
-        /// Удаление реагентной матрицы (параметр - её модель представления)
-        /// </summary>
-        public RelayCommand<MatrixEdit.vmReagentMatrixEdit> DeleteReagentMatrixCommand
-        {
-            get { return new RelayCommand<MatrixEdit.vmReagentMatrixEdit>(o => DeleteMatrix(o, Description.ReagentMatrices, reagentMatrices), o => o != null); }
-        }
-
-        /// <summary>
-        /// Удаление пробирной матрицы (параметр - её модель представления)
-        /// </summary>
-        public RelayCommand<MatrixEdit.vmReagentMatrixEdit> DeleteSampleMatrixCommand
-        {
-            get { return new RelayCommand<MatrixEdit.vmReagentMatrixEdit>(o => DeleteMatrix(o, Description.SampleMatrices, sampleMatrices), o => o != null); }
-        }
-
-        /// <summary>
         /// Убирает из каждой матрицы строки, изменённые вручную, но совпадающие с автозаполнением; вызывается перед сохранением
         /// </summary>
         public void CheckMatricesUserChanges()
@@ -733,18 +703,6 @@ namespace MethodicConstructor.ViewModel
             ResultInterpretationMatrixDescription matrix = new ResultInterpretationMatrixDescription() { Name = String.Format("Матрица {0}", matrices.Count + 1) };
             matrices.Add(matrix);
             return matrixEdits.Add(CreateMatrixEdit(matrix, isSample));
-        }
-
-        /// <summary>
-        /// Удаляет матрицу после подтверждения
-        /// </summary>
-        private void DeleteMatrix(MatrixEdit.vmReagentMatrixEdit matrixEdit, System.Collections.ObjectModel.ObservableCollection<ResultInterpretationMatrixDescription> matrices, System.Collections.IList matrixEdits)
-        {
-            if (ControlLibrary.Popups.MessageBox.MessageDialog.AskQuestion(String.Format("Удалить матрицу \"{0}\"?", matrixEdit.DisplayName), "Удаление матрицы"))
-            {
-                matrices.Remove(matrixEdit.Matrix);
-                matrixEdits.Remove(matrixEdit);
-            }
         }
 
         #endregion
