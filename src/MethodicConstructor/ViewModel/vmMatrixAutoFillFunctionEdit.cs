@@ -14,6 +14,7 @@ using MethodicConstructor.View;
 using MethodicCreationLib.BaseViewModels;
 using Utilities.AssemblyUtils;
 using Utilities.MVVM;
+using Wintellect.PowerCollections;
 
 namespace MethodicConstructor.ViewModel
 {
@@ -32,11 +33,6 @@ namespace MethodicConstructor.ViewModel
 
         #endregion
 
-        public vmMatrixAutoFillFunctionEdit()
-        {
-            App.EventsManager.EnumerableValuesChanged += OnEnumerableValuesChanged;
-        }
-
         #region Public Properties
 
         /// <summary>
@@ -44,7 +40,7 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         public bool IsForEnumTest
         {
-            get { return record != null && record.IsForEnumTest == 1; }
+            get { return record.IsForEnumTest == 1; }
             set
             {
                 record.IsForEnumTest = value ? 1 : 0;
@@ -133,30 +129,24 @@ namespace MethodicConstructor.ViewModel
                 {
                     bool check = false;
                     AssemblyTemporaryLoader atl = new AssemblyTemporaryLoader("tempLoader");
-                    try
+                    foreach (string file in fileNames)
                     {
-                        foreach (string file in fileNames)
+                        if (Path.GetExtension(file) == ".dll")
                         {
-                            if (Path.GetExtension(file) == ".dll")
+                            MatrixAutoFillDllChecker checker = atl.GetLoader<MatrixAutoFillDllChecker>();
+                            if (checker != null)
                             {
-                                MatrixAutoFillDllChecker checker = atl.GetLoader<MatrixAutoFillDllChecker>();
-                                if (checker != null)
+                                string className = checker.Check(file);
+                                if (!string.IsNullOrEmpty(className))
                                 {
-                                    string className = checker.Check(file);
-                                    if (!string.IsNullOrEmpty(className))
-                                    {
-                                        check = true;
-                                        record.ClassPath = className;
-                                        record.ExePath = Path.GetFileName(file);
-                                    }
+                                    check = true;
+                                    record.ClassPath = className;
+                                    record.ExePath = Path.GetFileName(file);
                                 }
                             }
                         }
                     }
-                    finally
-                    {
-                        atl.Unload();
-                    }
+                    atl.Unload();
 
                     if (!check)
                     {
@@ -196,7 +186,7 @@ namespace MethodicConstructor.ViewModel
 
         protected override bool OnSaveCanExecute(object obj)
         {
-            return record != null && !string.IsNullOrEmpty(record.Name);
+            return !string.IsNullOrEmpty(record.Name);
         }
 
         /// <summary>
@@ -205,8 +195,8 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         protected bool checkIfEnumValuesCorrect()
         {
-            HashSet<string> codes = new HashSet<string>();
-            HashSet<long> values = new HashSet<long>();
+            Set<string> codes = new Set<string>();
+            Set<long> values = new Set<long>();
             foreach (vmMatrixAutoFillEnum row in enumValues)
             {
                 MatrixAutoFillEnumValue value = row.AutoFillEnumValue;
@@ -220,16 +210,18 @@ namespace MethodicConstructor.ViewModel
                     MessageBox.Show(string.Format("Для кода \"{0}\" не выбрано значение теста. Выберите значение теста.", value.ValueCode), "Внимание", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
-                if (!codes.Add(value.ValueCode))
+                if (codes.Contains(value.ValueCode))
                 {
                     MessageBox.Show(string.Format("Код \"{0}\" задан в нескольких строках. Задайте другой код.", value.ValueCode), "Внимание", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
-                if (!values.Add(value.IdEnumerableValue))
+                if (values.Contains(value.IdEnumerableValue))
                 {
                     MessageBox.Show(string.Format("Значение теста кода \"{0}\" уже выбрано для другого кода. Выберите другое значение теста.", value.ValueCode), "Внимание", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
+                codes.Add(value.ValueCode);
+                values.Add(value.IdEnumerableValue);
             }
             return true;
         }
@@ -272,39 +264,10 @@ namespace MethodicConstructor.ViewModel
 
         private void loadEnumerableValues()
         {
-            enumerableValues.Clear();
             foreach (EnumerableValue value in EnumerableValue.All())
             {
                 enumerableValues.Add(value);
             }
-        }
-
-        /// <summary>
-        /// Значения тестов изменены: список выбора перечитывается, строки создаются заново, чтобы
-        /// их списки выбора снова показали выбранные значения
-        /// </summary>
-        private void OnEnumerableValuesChanged(object sender, EventArgs e)
-        {
-            try
-            {
-                List<MatrixAutoFillEnumValue> values = enumValues.Select(o => o.AutoFillEnumValue).ToList();
-                enumValues.Clear();
-                loadEnumerableValues();
-                foreach (MatrixAutoFillEnumValue value in values)
-                {
-                    enumValues.Add(new vmMatrixAutoFillEnum(value, enumerableValues));
-                }
-            }
-            catch (Exception ex)
-            {
-                new UnknownException(ex);
-            }
-        }
-
-        protected override void OnDispose()
-        {
-            App.EventsManager.EnumerableValuesChanged -= OnEnumerableValuesChanged;
-            base.OnDispose();
         }
 
         #endregion
