@@ -85,10 +85,7 @@ namespace MethodicCreationLib.BaseViewModels
                 {
                     if (checkCanDeleteRecord(record))
                     {
-                        if (record.Id != 0)
-                        {
-                            record.Delete();
-                        }
+                        record.Delete();
                         records.Remove(record);
                     }
                 }

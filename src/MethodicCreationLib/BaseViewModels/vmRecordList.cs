@@ -66,8 +66,7 @@ namespace MethodicCreationLib.BaseViewModels
             try
             {
                 var recordsToRemove = ((IEnumerable) obj).OfType<TRecord>().ToList();
-                if (recordsToRemove.Count == 0 ||
-                    MessageBox.Show("Вы уверены, что хотите удалить выбранные записи?", "Внимание", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
+                if (MessageBox.Show("Вы уверены, что хотите удалить выбранные записи?", "Внимание", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
                 {
                     return;
                 }

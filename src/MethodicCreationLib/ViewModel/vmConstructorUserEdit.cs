@@ -59,7 +59,6 @@ namespace MethodicCreationLib.ViewModel
                 {
                     user.Password = User.HashPassword(password);
                 }
-                user.UserSystem = E_UserSystem.Constructor;
                 user.Save();
                 if (Saved != null)
                 {
