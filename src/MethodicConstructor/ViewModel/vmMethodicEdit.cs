@@ -8,6 +8,7 @@ using DataAccess.Controllers;
 using DataAccess.Entities;
 using DeviceDriverLib;
 using MethodicConstructor.View;
+using MethodicConstructor.ViewModel.MatrixEdit;
 using MethodicDescriptionLib;
 using Utilities.MVVM;
 
@@ -293,12 +294,12 @@ namespace MethodicConstructor.ViewModel
 
         #region Graphs and result processing
 
-        private System.Collections.ObjectModel.ObservableCollection<vmGraphEdit> graphs;
-        private System.Collections.ObjectModel.ObservableCollection<vmTestEdit> calculatedTests;
+        private ObservableCollection<vmGraphEdit> graphs;
+        private ObservableCollection<vmTestEdit> calculatedTests;
         private int selectedGraphIndex = -1;
-        private System.Collections.ObjectModel.ObservableCollection<FilterFunction> filterFunctions;
+        private ObservableCollection<FilterFunction> filterFunctions;
         private FilterFunction selectedFilterFunction;
-        private System.Collections.ObjectModel.ObservableCollection<vmFilterFunctionParameterValue> filterFunctionParameterValues;
+        private ObservableCollection<vmFilterFunctionParameterValue> filterFunctionParameterValues;
         /// <summary>
         /// Идёт перезагрузка списка функций фильтрации: выбор, сброшенный списком, не принимается
         /// </summary>
@@ -306,21 +307,21 @@ namespace MethodicConstructor.ViewModel
 
         private void InitializeGraphsAndResults()
         {
-            graphs = new System.Collections.ObjectModel.ObservableCollection<vmGraphEdit>();
+            graphs = new ObservableCollection<vmGraphEdit>();
             foreach (var graph in Description.Graphs)
             {
                 graphs.Add(new vmGraphEdit(graph, Description));
             }
             selectedGraphIndex = graphs.Count > 0 ? 0 : -1;
 
-            calculatedTests = new System.Collections.ObjectModel.ObservableCollection<vmTestEdit>();
+            calculatedTests = new ObservableCollection<vmTestEdit>();
             foreach (TestDescription test in Description.ResultCalculationFunction.CalculatedTests)
             {
                 calculatedTests.Add(new vmTestEdit(test, enumerableValues));
             }
 
-            filterFunctions = new System.Collections.ObjectModel.ObservableCollection<FilterFunction>();
-            filterFunctionParameterValues = new System.Collections.ObjectModel.ObservableCollection<vmFilterFunctionParameterValue>();
+            filterFunctions = new ObservableCollection<FilterFunction>();
+            filterFunctionParameterValues = new ObservableCollection<vmFilterFunctionParameterValue>();
             LoadFilterFunctions();
             App.EventsManager.FilterFunctionsChanged += EventsManager_FilterFunctionsChanged;
         }
@@ -328,7 +329,7 @@ namespace MethodicConstructor.ViewModel
         /// <summary>
         /// Графики методики (по одному редактору на график)
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<vmGraphEdit> Graphs
+        public ObservableCollection<vmGraphEdit> Graphs
         {
             get { return graphs; }
         }
@@ -370,7 +371,7 @@ namespace MethodicConstructor.ViewModel
         /// <summary>
         /// Рассчитываемые исследования (строки как в таблице исследований, с возможными значениями)
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<vmTestEdit> CalculatedTests
+        public ObservableCollection<vmTestEdit> CalculatedTests
         {
             get { return calculatedTests; }
         }
@@ -423,7 +424,7 @@ namespace MethodicConstructor.ViewModel
         /// <summary>
         /// Удаляет выделенные строки; выделение копируется заранее, так как оно меняется при удалении
         /// </summary>
-        private static void RemoveSelected<T>(System.Collections.ObjectModel.ObservableCollection<T> items, System.Collections.IEnumerable selected) where T : class
+        private static void RemoveSelected<T>(ObservableCollection<T> items, System.Collections.IEnumerable selected) where T : class
         {
             foreach (T item in selected.OfType<T>().ToList())
             {
@@ -448,13 +449,13 @@ namespace MethodicConstructor.ViewModel
                     // Calculator.vb пишется, только если его в папке ещё нет: в нём код пользователя
                     string path = App.AppFolderBrowserDialog.SelectedPath;
                     MethodicConstructor.CodeGeneration.CalcFunctionCodeGenerator.GenerateCode(Description,
-                        new System.Collections.ObjectModel.ObservableCollection<Biomaterial>(Biomaterial.All()),
+                        new ObservableCollection<Biomaterial>(Biomaterial.All()),
                         path, !System.IO.File.Exists(String.Format(@"{0}\Calculator.vb", path)));
                 }
             }
             catch (Exception ex)
             {
-                new CommonLib.UnknownException(ex);
+                new UnknownException(ex);
             }
         }
 
@@ -465,7 +466,7 @@ namespace MethodicConstructor.ViewModel
         /// <summary>
         /// Функции фильтрации для выбора (первый элемент null - без функции)
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<FilterFunction> FilterFunctions
+        public ObservableCollection<FilterFunction> FilterFunctions
         {
             get { return filterFunctions; }
         }
@@ -490,7 +491,7 @@ namespace MethodicConstructor.ViewModel
         /// <summary>
         /// Значения параметров выбранной функции фильтрации
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<vmFilterFunctionParameterValue> FilterFunctionParameterValues
+        public ObservableCollection<vmFilterFunctionParameterValue> FilterFunctionParameterValues
         {
             get { return filterFunctionParameterValues; }
         }
@@ -570,16 +571,16 @@ namespace MethodicConstructor.ViewModel
 
         #region Matrices
 
-        private readonly System.Collections.ObjectModel.ObservableCollection<MatrixBiomaterialTestDescription> matrixBiomaterialTestsForChoose = new System.Collections.ObjectModel.ObservableCollection<MatrixBiomaterialTestDescription>();
-        private readonly System.Collections.ObjectModel.ObservableCollection<MatrixEdit.vmReagentMatrixEdit> reagentMatrices = new System.Collections.ObjectModel.ObservableCollection<MatrixEdit.vmReagentMatrixEdit>();
-        private readonly System.Collections.ObjectModel.ObservableCollection<MatrixEdit.vmSampleMatrixEdit> sampleMatrices = new System.Collections.ObjectModel.ObservableCollection<MatrixEdit.vmSampleMatrixEdit>();
+        private readonly ObservableCollection<MatrixBiomaterialTestDescription> matrixBiomaterialTestsForChoose = new ObservableCollection<MatrixBiomaterialTestDescription>();
+        private readonly ObservableCollection<vmReagentMatrixEdit> reagentMatrices = new ObservableCollection<vmReagentMatrixEdit>();
+        private readonly ObservableCollection<vmSampleMatrixEdit> sampleMatrices = new ObservableCollection<vmSampleMatrixEdit>();
         private int selectedReagentMatrixIndex = -1;
         private int selectedSampleMatrixIndex = -1;
 
         /// <summary>
         /// Реагентные матрицы методики
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<MatrixEdit.vmReagentMatrixEdit> ReagentMatrices
+        public ObservableCollection<vmReagentMatrixEdit> ReagentMatrices
         {
             get { return reagentMatrices; }
         }
@@ -587,7 +588,7 @@ namespace MethodicConstructor.ViewModel
         /// <summary>
         /// Пробирные матрицы методики
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<MatrixEdit.vmSampleMatrixEdit> SampleMatrices
+        public ObservableCollection<vmSampleMatrixEdit> SampleMatrices
         {
             get { return sampleMatrices; }
         }
@@ -623,11 +624,11 @@ namespace MethodicConstructor.ViewModel
         /// </summary>
         public void CheckMatricesUserChanges()
         {
-            foreach (MatrixEdit.vmReagentMatrixEdit matrixEdit in reagentMatrices)
+            foreach (vmReagentMatrixEdit matrixEdit in reagentMatrices)
             {
                 matrixEdit.CheckUserChanges();
             }
-            foreach (MatrixEdit.vmSampleMatrixEdit matrixEdit in sampleMatrices)
+            foreach (vmSampleMatrixEdit matrixEdit in sampleMatrices)
             {
                 matrixEdit.CheckUserChanges();
             }
@@ -643,11 +644,11 @@ namespace MethodicConstructor.ViewModel
             Description.Tests.CollectionChanged += delegate { FillMatrixBiomaterialTestsForChoose(); };
             foreach (ResultInterpretationMatrixDescription matrix in Description.ReagentMatrices)
             {
-                reagentMatrices.Add((MatrixEdit.vmReagentMatrixEdit)CreateMatrixEdit(matrix, false));
+                reagentMatrices.Add((vmReagentMatrixEdit)CreateMatrixEdit(matrix, false));
             }
             foreach (ResultInterpretationMatrixDescription matrix in Description.SampleMatrices)
             {
-                sampleMatrices.Add((MatrixEdit.vmSampleMatrixEdit)CreateMatrixEdit(matrix, true));
+                sampleMatrices.Add((vmSampleMatrixEdit)CreateMatrixEdit(matrix, true));
             }
             selectedReagentMatrixIndex = reagentMatrices.Count > 0 ? 0 : -1;
             selectedSampleMatrixIndex = sampleMatrices.Count > 0 ? 0 : -1;
@@ -672,16 +673,16 @@ namespace MethodicConstructor.ViewModel
         /// Модель представления матрицы. Значения прибора в источниках загруженной матрицы - свои объекты;
         /// они заменяются значениями модели прибора с тем же обозначением (для точки или для запуска), чтобы их можно было выбрать в списке
         /// </summary>
-        private MatrixEdit.vmReagentMatrixEdit CreateMatrixEdit(ResultInterpretationMatrixDescription matrix, bool isSample)
+        private vmReagentMatrixEdit CreateMatrixEdit(ResultInterpretationMatrixDescription matrix, bool isSample)
         {
-            DeviceDriverLib.DeviceModel device = Description.MethodicCmptGroup.DeviceInfo;
+            DeviceModel device = Description.MethodicCmptGroup.DeviceInfo;
             foreach (ResultIntepretationMatrixSourceDescription source in matrix.SourceData)
             {
                 if (device != null && source.DeviceValue != null)
                 {
                     string designation = source.DeviceValue.Designation;
-                    List<DeviceDriverLib.DeviceMeasuredValueDescription> values = source.DeviceValue.IsForEachPoint ? device.MeasuredValuesForPoint : device.MeasuredValuesForRun;
-                    DeviceDriverLib.DeviceMeasuredValueDescription value = values.Find(o => o.Designation == designation);
+                    List<DeviceMeasuredValueDescription> values = source.DeviceValue.IsForEachPoint ? device.MeasuredValuesForPoint : device.MeasuredValuesForRun;
+                    DeviceMeasuredValueDescription value = values.Find(o => o.Designation == designation);
                     if (value != null)
                     {
                         source.DeviceValue = value;
@@ -690,15 +691,15 @@ namespace MethodicConstructor.ViewModel
             }
             if (isSample)
             {
-                return new MatrixEdit.vmSampleMatrixEdit(matrix, Description, matrixBiomaterialTestsForChoose);
+                return new vmSampleMatrixEdit(matrix, Description, matrixBiomaterialTestsForChoose);
             }
-            return new MatrixEdit.vmReagentMatrixEdit(matrix, Description, matrixBiomaterialTestsForChoose);
+            return new vmReagentMatrixEdit(matrix, Description, matrixBiomaterialTestsForChoose);
         }
 
         /// <summary>
         /// Добавляет матрицу "Матрица N" и её модель представления; возвращает её номер
         /// </summary>
-        private int AddMatrix(System.Collections.ObjectModel.ObservableCollection<ResultInterpretationMatrixDescription> matrices, System.Collections.IList matrixEdits, bool isSample)
+        private int AddMatrix(ObservableCollection<ResultInterpretationMatrixDescription> matrices, System.Collections.IList matrixEdits, bool isSample)
         {
             ResultInterpretationMatrixDescription matrix = new ResultInterpretationMatrixDescription() { Name = String.Format("Матрица {0}", matrices.Count + 1) };
             matrices.Add(matrix);
