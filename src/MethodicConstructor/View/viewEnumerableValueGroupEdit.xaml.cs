@@ -11,7 +11,7 @@ namespace MethodicConstructor.View
     public partial class viewEnumerableValueGroupEdit : UserControl
     {
         /// <summary>
-        /// Empty editor shell; the XAML holds only a blank grid.
+        /// Редактор группы значений тестов: наименование группы и отметка входящих в неё значений.
         /// </summary>
         public viewEnumerableValueGroupEdit()
         {
