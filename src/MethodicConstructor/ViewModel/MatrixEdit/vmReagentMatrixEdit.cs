@@ -65,8 +65,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             }
         }
         /// <summary>
-        /// Exceptions are wrapped in UnknownException and not thrown again. This does not mark the
-        /// structure as out of date.
+        /// Exceptions are wrapped in UnknownException and not thrown again.
         /// </summary>
         protected void OnDelSourceExecute(vmMatrixSource source)
         {
@@ -76,6 +75,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 matrix.SourceData.Remove(source.MatrixSource);
                 source.MatrixSource.PropertyChanged -= MatrixSource_PropertyChanged;
                 source.PropertyChanged -= vmMatrixSource_PropertyChanged;
+                IsNeedUpdateStructure = true;
             }
             catch (Exception ex)
             {
@@ -140,6 +140,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 matrix.ClauseColumns.Clear();
                 matrix.ResultColumns.Clear();
                 matrix.Records.Clear();
+                userChangedRecords.Clear();
                 matrixClauseColumns.Clear();
                 matrixResultColumns.Clear();
                 matrixRecords.Clear();
@@ -218,8 +219,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             ResultValue rv;
                             try
                             {
-                                // If the function throws, the result counts as no result, and this
-                                // column does not keep the row.
+                                // If the function throws, the result counts as no result.
                                 rv = resColumn.MatrixAutoFill.MakeValue(sourceValues, resColumn.ColumnDescription.Test.Id);
                             }
                             catch (Exception e)
@@ -230,11 +230,12 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             {
                                 if (resColumn.ColumnDescription.Test.TestType == E_ValueType.Enum)
                                 {
-                                    // A result that has no available value to map to is skipped
-                                    // for this column. It neither keeps nor removes the row.
+                                    // A result that has no available value to map to is no
+                                    // result either, and keeps the row.
                                     if (!resColumn.MatrixAutoFillValuesDict.ContainsKey(rv.Value1))
                                     {
-                                        continue;
+                                        needRemove = false;
+                                        break;
                                     }
                                     if (record.RecordResValues[resColumn.Index].IdAvailableValue != resColumn.MatrixAutoFillValuesDict[rv.Value1])
                                     {
@@ -258,6 +259,13 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                                     needRemove = false;
                                     break;
                                 }
+                            }
+                            else
+                            {
+                                // With no result there is nothing to compare with, so the
+                                // hand-entered values keep the row.
+                                needRemove = false;
+                                break;
                             }
                         }
                         else
@@ -326,6 +334,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 // matrix.Records is cleared here and filled again only with hand-edited records,
                 // in the loop below or later by matrixRecord_RecordResultValueChanged.
                 matrix.Records.Clear();
+                this.userChangedRecords.Clear();
                 matrixRecords.Clear();
                 for (long i = 0; i < totalVariantsCnt; ++i)
                 {
