@@ -15,7 +15,9 @@ namespace MethodicConstructor.Tests
         [InlineData("StaticValue", E_ThreasholdSourceType.StaticValue)]
         [InlineData("ReagentsSerie", E_ThreasholdSourceType.ReagentsSerie)]
         [InlineData("CalculationFunction", E_ThreasholdSourceType.CalculationFunction)]
-        [InlineData("Функция расчёта", E_ThreasholdSourceType.StaticValue)]
+        [InlineData("Функция расчёта", E_ThreasholdSourceType.CalculationFunction)]
+        [InlineData("Параметры серии", E_ThreasholdSourceType.ReagentsSerie)]
+        [InlineData("Другое", E_ThreasholdSourceType.StaticValue)]
         public void ConvertFromText(string text, E_ThreasholdSourceType expected)
         {
             Assert.Equal(expected, converter.ConvertFrom(null, null, text));

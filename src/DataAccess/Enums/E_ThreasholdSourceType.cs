@@ -42,17 +42,19 @@ namespace DataAccess.Enums
         {
             if (value is string)
             {
-                // Matches the enum member name exactly and case-sensitively, not the display text
+                // Matches the enum member name exactly and case-sensitively, or the display text
                 // that ConvertTo produces.
                 if ((string) value == E_ThreasholdSourceType.StaticValue.ToString())
                 {
                     return E_ThreasholdSourceType.StaticValue;
                 }
-                if ((string) value == E_ThreasholdSourceType.CalculationFunction.ToString())
+                if ((string) value == E_ThreasholdSourceType.CalculationFunction.ToString() ||
+                    (string) value == (string) ConvertTo(context, culture, E_ThreasholdSourceType.CalculationFunction, typeof(String)))
                 {
                     return E_ThreasholdSourceType.CalculationFunction;
                 }
-                return ((string) value == E_ThreasholdSourceType.ReagentsSerie.ToString())
+                return ((string) value == E_ThreasholdSourceType.ReagentsSerie.ToString() ||
+                        (string) value == (string) ConvertTo(context, culture, E_ThreasholdSourceType.ReagentsSerie, typeof(String)))
                     ? E_ThreasholdSourceType.ReagentsSerie
                     : E_ThreasholdSourceType.StaticValue;
             }
@@ -65,8 +67,8 @@ namespace DataAccess.Enums
         {
             if (destinationType == typeof(String))
             {
-                // Every destination type other than string gets the enum value itself back, even
-                // when an int was requested.
+                // Every destination type other than string gets the enum value itself back, or
+                // its number when an int was requested.
                 switch ((E_ThreasholdSourceType)value)
                 {
                     case E_ThreasholdSourceType.StaticValue:
@@ -80,7 +82,7 @@ namespace DataAccess.Enums
                         return "";
                 }
             }
-            return (E_ThreasholdSourceType) value;
+            return destinationType == typeof(int) ? (object) (int) (E_ThreasholdSourceType) value : (E_ThreasholdSourceType) value;
         }
 
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
