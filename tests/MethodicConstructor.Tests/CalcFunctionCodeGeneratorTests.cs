@@ -39,11 +39,17 @@ namespace MethodicConstructor.Tests
             return methodic;
         }
 
-        [Fact]
-        public void GenerateCodeWritesTheThreeFiles()
+        private static string MakeFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        [Fact]
+        public void GenerateCodeWritesTheThreeFiles()
+        {
+            string folder = MakeFolder();
             var biomaterials = new ObservableCollection<Biomaterial>() { new Biomaterial() { Designation = "Blood", Name1 = "Кровь" } };
 
             CalcFunctionCodeGenerator.GenerateCode(MakeMethodic(), biomaterials, folder, true);
@@ -67,7 +73,44 @@ namespace MethodicConstructor.Tests
             Assert.Contains("Dim channelsDeviceValue As Dictionary(Of String, Object)", generated);
             Assert.Contains("srcRunResults.RunValues.Fam.Threshold = channelsDeviceValue(\"Fam\")", generated);
             Assert.Contains("ReagentValues(\"K1\") Is Nothing AndAlso", generated);
+            Assert.Contains("OldCalibratorValues(\"K1\") Is Nothing AndAlso", generated);
             Assert.DoesNotContain("channelDeviceValue", generated);
+        }
+
+        [Fact]
+        public void GenerateCodeWithoutReagentsCopiesSampleResultsAndPerChannelRunValues()
+        {
+            string folder = MakeFolder();
+            var methodic = MakeMethodic();
+            methodic.Reagents.Clear();
+            var device = new DeviceModel();
+            device.Channels.AddRange(methodic.MethodicCmptGroup.DeviceInfo.Channels);
+            device.MeasuredValuesForPoint.AddRange(methodic.MethodicCmptGroup.DeviceInfo.MeasuredValuesForPoint);
+            device.MeasuredValuesForRun.AddRange(methodic.MethodicCmptGroup.DeviceInfo.MeasuredValuesForRun);
+            device.MeasuredValuesForRun.Add(new DeviceMeasuredValueDescription() { Designation = "Baseline", Name = "Базовая линия", ValueType = E_ValueType.NumericValue, IsForEachChannel = true });
+            methodic.MethodicCmptGroup.DeviceInfo = device;
+
+            CalcFunctionCodeGenerator.GenerateCode(methodic, new ObservableCollection<Biomaterial>(), folder, false);
+
+            string classes = File.ReadAllText(Path.Combine(folder, "Calculator.classes.vb"));
+            string generated = File.ReadAllText(Path.Combine(folder, "Calculator.generated.vb"));
+            Assert.Equal(classes.IndexOf("Public Fam As RunDataForChannel"), classes.LastIndexOf("Public Fam As RunDataForChannel"));
+            Assert.Contains("srcRunResults.RunValues.Fam.Baseline = channelsDeviceValue(\"Fam\")", generated);
+            Assert.Contains("resContext.SamplesResults.Add(sampleResult)", generated);
+        }
+
+        [Fact]
+        public void GenerateCodeForAMethodWithNothingMeasuredOrCalculated()
+        {
+            string folder = MakeFolder();
+            var methodic = new MethodicDescription() { Name1 = "Пустая" };
+            methodic.MethodicCmptGroup.DeviceInfo = new DeviceModel();
+            methodic.ResultCalculationFunction = null;
+
+            CalcFunctionCodeGenerator.GenerateCode(methodic, new ObservableCollection<Biomaterial>(), folder, true);
+
+            Assert.Contains("Public RunStatus As E_RunStatus", File.ReadAllText(Path.Combine(folder, "Calculator.classes.vb")));
+            Assert.True(File.Exists(Path.Combine(folder, "Calculator.generated.vb")));
         }
     }
 }

@@ -106,16 +106,19 @@ namespace MethodicConstructor.CodeGeneration
 
 				foreach (DeviceMeasuredValueDescription dev in (methodic.MethodicCmptGroup.DeviceInfo.MeasuredValuesForRun))
 				{
-					// A per-channel run value becomes one RunData property per configured channel,
-					// each typed RunDataForChannel. The value itself is described once in
-					// RunDataForChannel.
+					// The per-channel run values share one RunData property per configured channel,
+					// typed RunDataForChannel, added with the first of them. Each value is described
+					// once in RunDataForChannel.
 					if (dev.IsForEachChannel)
 					{
 						res.RunDataForChannel.Add(new Prop(dev));
-						foreach (ChannelSettingsDescription ch in methodic.ChannelsSettings)
+						if (res.RunDataForChannel.Count == 1)
 						{
-							res.RunData.Add(new Prop(ch.ChannelName, "RunDataForChannel",
-								String.Format("Value, measured by device for run for channel \"{0}\"", ch.ChannelName)));
+							foreach (ChannelSettingsDescription ch in methodic.ChannelsSettings)
+							{
+								res.RunData.Add(new Prop(ch.ChannelName, "RunDataForChannel",
+									String.Format("Value, measured by device for run for channel \"{0}\"", ch.ChannelName)));
+							}
 						}
 					}
 					else
@@ -194,8 +197,11 @@ namespace MethodicConstructor.CodeGeneration
 				}
 			}
 			
-			// EndResultsData is created only when RunData or MeasureData exist. If neither exists,
-			// it is still null here and these Add calls throw.
+			// EndResultsData is created above only when RunData or MeasureData exist.
+			if (res.EndResultsData == null)
+			{
+				res.EndResultsData = new List<Prop>();
+			}
 			res.EndResultsData.Add(new Prop("RunStatus", "E_RunStatus", "Run stauts"));
 			res.EndResultsData.Add(new Prop("RunComment1", "String", "Run comment in main language"));
 			res.EndResultsData.Add(new Prop("RunComment2", "String", "Run comment in addditional language"));
@@ -256,7 +262,7 @@ namespace MethodicConstructor.CodeGeneration
 			}
 			
 			//Additional results
-			if (methodic.ResultCalculationFunction.CalculatedResults.Count > 0)
+			if (methodic.ResultCalculationFunction != null && methodic.ResultCalculationFunction.CalculatedResults.Count > 0)
 			{
 				foreach (ResultCalculationFunctionResultDescription r in methodic.ResultCalculationFunction.CalculatedResults)
 				{
@@ -1036,7 +1042,7 @@ namespace MethodicConstructor.CodeGeneration
 			calculatorGeneratedVbB.AppendLine();
 
 			//reagent results
-			if (codeGenerationContext.ReagentsData != null &&
+			if (codeGenerationContext.RunResultsData != null &&
 				codeGenerationContext.EndResultData != null &&
 				codeGenerationContext.EndResultsData != null)
 			{
@@ -1046,7 +1052,7 @@ namespace MethodicConstructor.CodeGeneration
 				calculatorGeneratedVbB.AppendLine("        Dim reagentMixAdditionalResult As AdditionalResultForMix");
 				calculatorGeneratedVbB.AppendLine("        Dim reagentChannelForMixAdditionalResult As AdditionalResultForChannel");
 
-				foreach (Prop r in codeGenerationContext.ReagentsData)
+				foreach (Prop r in codeGenerationContext.ReagentsData ?? new List<Prop>())
 				{
 					calculatorGeneratedVbB.AppendLine(String.Format("        If Not endResults.Reagents.{0} Is Nothing", r.PropName));
 			
