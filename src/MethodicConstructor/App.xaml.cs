@@ -371,7 +371,7 @@ namespace MethodicConstructor
                 EventHandler handler = null;
                 // Closing from the view model closes the window and shuts down explicitly, with
                 // the same self-unsubscribe pattern as the login handler.
-                handler = (sender, e1) =>
+                handler = (s, e1) =>
                     {
                         MainViewModel.RequestClose -= handler;
                         MainWindow.Close();

@@ -126,12 +126,12 @@ namespace MethodicConstructor.View
 
         private void dgReactionMix_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {
-            EmptyEditActions(sender, e.EditAction);
+            EmptyEditActions(e.Row.Item, e.EditAction);
         }
 
         private void dgReactionMix_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-            EmptyEditActions(sender, e.EditAction);
+            EmptyEditActions(e.Row.Item, e.EditAction);
 
             FilteredDataGrid frame = VisualHelper.GetVisualChild<FilteredDataGrid>(e.EditingElement);
 
@@ -143,29 +143,29 @@ namespace MethodicConstructor.View
         }
 
         /// <summary>
-        /// Commits or cancels the grid's selected item through IEditableObject, so every row in
-        /// these grids must implement it and a row must be selected.
+        /// Commits or cancels the edited row's item through IEditableObject, so every row in
+        /// these grids must implement it.
         /// </summary>
-        private void EmptyEditActions(object sender, DataGridEditAction EditAction)
+        private void EmptyEditActions(object item, DataGridEditAction EditAction)
         {
             if (EditAction == DataGridEditAction.Cancel)
             {
-                ((IEditableObject)((DataGrid)sender).SelectedItem).CancelEdit();
+                ((IEditableObject)item).CancelEdit();
             }
             else
             {
-                ((IEditableObject)((DataGrid)sender).SelectedItem).EndEdit();
+                ((IEditableObject)item).EndEdit();
             }
         }
 
         private void dgChannels_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {
-            EmptyEditActions(sender, e.EditAction);
+            EmptyEditActions(e.Row.Item, e.EditAction);
         }
 
         private void dgChannels_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-            EmptyEditActions(sender, e.EditAction);
+            EmptyEditActions(e.Row.Item, e.EditAction);
         }
 
         private void dgChannels_LostFocus(object sender, RoutedEventArgs e)
@@ -176,7 +176,9 @@ namespace MethodicConstructor.View
         #region Control Events
         private void CommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            (((vmReactionMixEdit)(((DataGrid)(this.dgReactionMix)).SelectedItem)).AddChannelCommand).Execute(null);
+            vmReactionMixEdit mix = ((DataGrid)(this.dgReactionMix)).SelectedItem as vmReactionMixEdit;
+            if (mix != null)
+                mix.AddChannelCommand.Execute(null);
         }
         #endregion
 

@@ -200,7 +200,7 @@ namespace MethodicConstructor.ViewModel
                     {
                         // Keys are designations. Add throws on a repeated key.
                         Dictionary<string, string> parameters = new Dictionary<string, string>();
-                        foreach (var p in record.FilterFunctionParameters)
+                        foreach (var p in this.parameters)
                         {
                             parameters.Add(p.Designation, p.Name);
                         }

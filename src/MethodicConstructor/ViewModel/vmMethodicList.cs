@@ -141,7 +141,7 @@ namespace MethodicConstructor.ViewModel
                             methodic.Save();
                         }
                         else
-                            MessageBox.Show(string.Format("Методике {0} не может бфть присвоен статус \"Готова\": ", methodic.Name1, errorMessage));
+                            MessageBox.Show(string.Format("Методике {0} не может бфть присвоен статус \"Готова\": {1}", methodic.Name1, errorMessage));
                     }
                 }
                 catch (Exception ex)

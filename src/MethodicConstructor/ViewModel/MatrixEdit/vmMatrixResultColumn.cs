@@ -168,12 +168,11 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             // Формируем путь до файла
                             string tmpFolder = string.Format("{0}\\{1}", App.TempMatrixAutoFillFolder, selectedAutoFillFunction.Id);
 
-                            // Проверяем существует ли данный путь, если нет, создаём его
-                            if (!Directory.Exists(tmpFolder))
+                            // Проверяем, получен ли уже файл функции, если нет, создаём папку и получаем его
+                            if (!File.Exists(string.Format("{0}\\{1}", tmpFolder, selectedAutoFillFunction.ExePath)))
                             {
-                                // Files are fetched only when the folder is first created; an
-                                // existing folder, even an empty one from an earlier failed fetch,
-                                // is reused as is.
+                                // Files are fetched while the function's file is missing, so an
+                                // earlier failed fetch is tried again.
                                 Directory.CreateDirectory(tmpFolder);
                                 // Получаем файл функции
                                 ResourceProvider.GetFiles(tmpFolder, selectedAutoFillFunction);

@@ -455,8 +455,8 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 else
                 {
                     // This checks whether the threshold objects exist, while UpdateContent and
-                    // MakeRecord check IsUse. Columns built by AddSrcColumn always have both
-                    // objects, so this branch counts in base 3.
+                    // MakeRecord check IsUse. The column view model stores a threshold that is not
+                    // in use as null, so both checks count in the same base.
                     if (val.MatrixClauseColumn.NegativeThreasholdValue != null && val.MatrixClauseColumn.PositiveThreasholdValue != null)
                     {
                         result += IndexFromValue(val.ClauseValue) * mult;
