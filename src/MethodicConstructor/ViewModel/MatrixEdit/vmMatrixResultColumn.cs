@@ -167,9 +167,11 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                         {
                             // Формируем путь до файла
                             string tmpFolder = string.Format("{0}\\{1}", App.TempMatrixAutoFillFolder, selectedAutoFillFunction.Id);
+                            // ExePath is taken relative to the function's own temp folder.
+                            string tmpPath = string.Format("{0}\\{1}", tmpFolder, selectedAutoFillFunction.ExePath);
 
                             // Проверяем, получен ли уже файл функции, если нет, создаём папку и получаем его
-                            if (!File.Exists(string.Format("{0}\\{1}", tmpFolder, selectedAutoFillFunction.ExePath)))
+                            if (!File.Exists(tmpPath))
                             {
                                 // Files are fetched while the function's file is missing, so an
                                 // earlier failed fetch is tried again.
@@ -177,9 +179,6 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                                 // Получаем файл функции
                                 ResourceProvider.GetFiles(tmpFolder, selectedAutoFillFunction);
                             }
-
-                            // ExePath is taken relative to the function's own temp folder.
-                            string tmpPath = string.Format("{0}\\{1}", tmpFolder, selectedAutoFillFunction.ExePath);
 
                             // When the file is missing no plugin is created; the Update command
                             // stays disabled because MatrixAutoFill is null.
