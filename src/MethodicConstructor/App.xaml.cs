@@ -124,11 +124,11 @@ namespace MethodicConstructor
             Directory.CreateDirectory(TempMatrixAutoFillFolder);
 
             base.OnStartup(e);
-            int tempInt;
+            int ftpPort;
             // A non-numeric FTP port silently skips FTP initialization.
-            if (int.TryParse(MethodicConstructor.Properties.Settings.Default.FtpPort, out tempInt))
+            if (int.TryParse(MethodicConstructor.Properties.Settings.Default.FtpPort, out ftpPort))
             {
-                FileExchanger.InitializeWithUser(MethodicConstructor.Properties.Settings.Default.FtpIpAddress, tempInt, MethodicConstructor.Properties.Settings.Default.FtpUser);
+                FileExchanger.InitializeWithUser(MethodicConstructor.Properties.Settings.Default.FtpIpAddress, ftpPort, MethodicConstructor.Properties.Settings.Default.FtpUser);
             }
             // The stored integer is cast with no range check. An undefined value passes through as
             // is.
@@ -194,7 +194,7 @@ namespace MethodicConstructor
             });
             // The settings workspace gets the per-user configuration file and the live Settings
             // object, so edits there change the values the app reads.
-            FunctionManager.Register(new VisualFunction(() => new vmSettingsEdit(System.Configuration.ConfigurationManager.OpenExeConfiguration(sysConfig.ConfigurationUserLevel.PerUserRoamingAndLocal), (ApplicationSettingsBase) MethodicConstructor.Properties.Settings.Default))
+            FunctionManager.Register(new VisualFunction(() => new vmSettingsEdit(System.Configuration.ConfigurationManager.OpenExeConfiguration(sysConfig.ConfigurationUserLevel.PerUserRoamingAndLocal), MethodicConstructor.Properties.Settings.Default))
             {
                 SystemName = "Settings",
                 Name = "Настройки",
@@ -275,10 +275,10 @@ namespace MethodicConstructor
             {
                 ApplicationLogger.Log(ex);
                 var lastError = ex;
-                var needConnect = false;
+                var connected = false;
                 // Retries until a connection succeeds. The only other way out is cancelling the
                 // dialog, which shuts the app down.
-                while (!needConnect)
+                while (!connected)
                 {
                     try
                     {
@@ -297,7 +297,7 @@ namespace MethodicConstructor
                         }
 
                         MethodicConstructorDB.Initialize(dbConnectionString, dbProvider);
-                        needConnect = true;
+                        connected = true;
                         // The new connection string is saved only after Initialize succeeds, so a
                         // bad entry is never stored.
                         MethodicConstructor.Properties.Settings.Default.DbConnectionString = dbConnectionString;
@@ -309,7 +309,7 @@ namespace MethodicConstructor
                         lastError = exc;
                         // On failure the loop shows the dialog again, prefilled with the rejected
                         // string.
-                        needConnect = false;
+                        connected = false;
                     }
                 }
             }

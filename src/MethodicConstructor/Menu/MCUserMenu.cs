@@ -15,7 +15,7 @@ namespace MethodicConstructor.Menu
         /// </summary>
         public static MCUserMenu createDefaultMenuForUserRights(E_UserRights rights)
         {
-            UserMenu defaultMenu = new MCUserMenu();
+            MCUserMenu defaultMenu = new MCUserMenu();
 
             UserMenuGroup group = null;
             UserMenuSubGroup subGroup = null;
@@ -56,8 +56,7 @@ namespace MethodicConstructor.Menu
             AddUserMenuItem(subGroup, "Settings");
             AddUserMenuSubGroup(group, subGroup);
             AddUserMenuGroup(defaultMenu, group);
-            // The cast always succeeds because defaultMenu was created as MCUserMenu.
-            return defaultMenu as MCUserMenu;
+            return defaultMenu;
         }
     }
 }

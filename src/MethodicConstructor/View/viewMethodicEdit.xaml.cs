@@ -9,9 +9,7 @@ using Microsoft.Win32;
 using Utilities.MVVM;
 using MethodicConstructor.ViewModel;
 using ControlLibrary.DataGridExtensions;
-using ControlLibrary.DataGridExtensions.DataGridFilters;
 using MethodicDescriptionLib;
-using Utilities.Helpers;
 using CommonLib;
 
 
@@ -126,15 +124,12 @@ namespace MethodicConstructor.View
 
         private void dgReactionMix_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {
-            EmptyEditActions(e.Row.Item, e.EditAction);
+            CommitOrCancelEdit(e.Row.Item, e.EditAction);
         }
 
         private void dgReactionMix_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-            EmptyEditActions(e.Row.Item, e.EditAction);
-
-            FilteredDataGrid frame = VisualHelper.GetVisualChild<FilteredDataGrid>(e.EditingElement);
-
+            CommitOrCancelEdit(e.Row.Item, e.EditAction);
         }
 
         private void dgChannels_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
@@ -146,7 +141,7 @@ namespace MethodicConstructor.View
         /// Commits or cancels the edited row's item through IEditableObject, so every row in
         /// these grids must implement it.
         /// </summary>
-        private void EmptyEditActions(object item, DataGridEditAction EditAction)
+        private void CommitOrCancelEdit(object item, DataGridEditAction EditAction)
         {
             if (EditAction == DataGridEditAction.Cancel)
             {
@@ -160,12 +155,12 @@ namespace MethodicConstructor.View
 
         private void dgChannels_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {
-            EmptyEditActions(e.Row.Item, e.EditAction);
+            CommitOrCancelEdit(e.Row.Item, e.EditAction);
         }
 
         private void dgChannels_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-            EmptyEditActions(e.Row.Item, e.EditAction);
+            CommitOrCancelEdit(e.Row.Item, e.EditAction);
         }
 
         private void dgChannels_LostFocus(object sender, RoutedEventArgs e)
@@ -176,7 +171,7 @@ namespace MethodicConstructor.View
         #region Control Events
         private void CommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            vmReactionMixEdit mix = ((DataGrid)(this.dgReactionMix)).SelectedItem as vmReactionMixEdit;
+            vmReactionMixEdit mix = this.dgReactionMix.SelectedItem as vmReactionMixEdit;
             if (mix != null)
                 mix.AddChannelCommand.Execute(null);
         }
@@ -185,28 +180,28 @@ namespace MethodicConstructor.View
         private void btnSelectPrintTemplate1_Click(object sender, RoutedEventArgs e)
         {
             // Both .rdlc and .rdl report templates are accepted; rdlc is the default extension.
-            OpenFileDialog newdDialog = new OpenFileDialog() { DefaultExt = "rdlc", Filter = "Файлы бланков печати результатов|*.rdlc;*.rdl" };
-            if (newdDialog.ShowDialog() == true)
+            OpenFileDialog dialog = new OpenFileDialog() { DefaultExt = "rdlc", Filter = "Файлы бланков печати результатов|*.rdlc;*.rdl" };
+            if (dialog.ShowDialog() == true)
             {
                 var VM = this.DataContext as vmMethodicEdit;
                 if (VM != null)
                 {
                     // The path is written to the text box rather than the view model, so it
                     // reaches the methodic only through the text box binding.
-                    this.txtPrintTemplate1.Text = newdDialog.FileName;
+                    this.txtPrintTemplate1.Text = dialog.FileName;
                 }
             }
         }
 
         private void btnSelectPrintTemplate2_Click(object sender, RoutedEventArgs e)
         {
-            OpenFileDialog newdDialog = new OpenFileDialog() { DefaultExt = "rdlc", Filter = "Файлы бланков печати результатов|*.rdlc;*.rdl" };
-            if (newdDialog.ShowDialog() == true)
+            OpenFileDialog dialog = new OpenFileDialog() { DefaultExt = "rdlc", Filter = "Файлы бланков печати результатов|*.rdlc;*.rdl" };
+            if (dialog.ShowDialog() == true)
             {
                 var VM = this.DataContext as vmMethodicEdit;
                 if (VM != null)
                 {
-                    this.txtPrintTemplate2.Text = newdDialog.FileName;
+                    this.txtPrintTemplate2.Text = dialog.FileName;
                 }
             }
         }
