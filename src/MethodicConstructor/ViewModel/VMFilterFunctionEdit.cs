@@ -110,7 +110,7 @@ namespace MethodicConstructor.ViewModel
                 // stored class and file path stay as they were.
                 if (isChangeFileNames)
                 {
-                    bool check = false;
+                    bool isLibraryFound = false;
                     AssemblyTemporaryLoader atl = new AssemblyTemporaryLoader("tempLoader");
                     foreach (string file in fileNames)
                     {
@@ -126,7 +126,7 @@ namespace MethodicConstructor.ViewModel
                                 // library sets ClassPath and ExePath.
                                 if (!string.IsNullOrEmpty(className))
                                 {
-                                    check = true;
+                                    isLibraryFound = true;
                                     record.ClassPath = className;
                                     record.ExePath = Path.GetFileName(file);
                                 }
@@ -136,7 +136,7 @@ namespace MethodicConstructor.ViewModel
                     atl.Unload();
 
                     // When no library qualifies, neither files, record nor parameters are saved.
-                    if (!check)
+                    if (!isLibraryFound)
                     {
                         MessageBox.Show("Среди указанных файлов не найдено библиотеки в которой присутствует класс, реализующий интерфейс IFilterFunction.");
                         return;
@@ -199,12 +199,12 @@ namespace MethodicConstructor.ViewModel
                     if (fbDialog.ShowDialog() == DialogResult.OK)
                     {
                         // Keys are designations. Add throws on a repeated key.
-                        Dictionary<string, string> parameters = new Dictionary<string, string>();
-                        foreach (var p in this.parameters)
+                        Dictionary<string, string> parametersDict = new Dictionary<string, string>();
+                        foreach (var p in parameters)
                         {
-                            parameters.Add(p.Designation, p.Name);
+                            parametersDict.Add(p.Designation, p.Name);
                         }
-                        FilterFunctionCodeGenerator.GenerateCode(dm, parameters, fbDialog.SelectedPath);
+                        FilterFunctionCodeGenerator.GenerateCode(dm, parametersDict, fbDialog.SelectedPath);
                     }
                 }
             }
@@ -233,14 +233,14 @@ namespace MethodicConstructor.ViewModel
 
         public RelayCommand<IEnumerable> DelParametersCommand { get { return new RelayCommand<IEnumerable>(OnDelParametersExecute, OnDelParametersCanExecute); } }
 
-        protected void OnDelParametersExecute(IEnumerable parameters)
+        protected void OnDelParametersExecute(IEnumerable rows)
         {
             try
             {
                 // Matching items are copied first because the passed sequence may be a live view
                 // of the collection being changed below.
                 List<FilterFunctionParameter> list = new List<FilterFunctionParameter>();
-                foreach (var item in parameters)
+                foreach (var item in rows)
                 {
                     var p = item as FilterFunctionParameter;
                     if (p != null)
@@ -251,8 +251,7 @@ namespace MethodicConstructor.ViewModel
 
                 foreach (var p in list)
                 {
-                    // The argument shadows the field, hence the explicit this.
-                    this.parameters.Remove(p);
+                    parameters.Remove(p);
                 }
             }
             catch (Exception e)
@@ -261,11 +260,11 @@ namespace MethodicConstructor.ViewModel
             }
         }
 
-        protected bool OnDelParametersCanExecute(IEnumerable parameters)
+        protected bool OnDelParametersCanExecute(IEnumerable rows)
         {
-            if (parameters != null && record != null)
+            if (rows != null && record != null)
             {
-                foreach (var item in parameters)
+                foreach (var item in rows)
                 {
                     if (item is FilterFunctionParameter)
                     {

@@ -127,7 +127,7 @@ namespace MethodicConstructor.ViewModel
 
                 if (isChangeFileNames)
                 {
-                    bool check = false;
+                    bool isLibraryFound = false;
                     AssemblyTemporaryLoader atl = new AssemblyTemporaryLoader("tempLoader");
                     foreach (string file in fileNames)
                     {
@@ -139,7 +139,7 @@ namespace MethodicConstructor.ViewModel
                                 string className = checker.Check(file);
                                 if (!string.IsNullOrEmpty(className))
                                 {
-                                    check = true;
+                                    isLibraryFound = true;
                                     record.ClassPath = className;
                                     record.ExePath = Path.GetFileName(file);
                                 }
@@ -148,7 +148,7 @@ namespace MethodicConstructor.ViewModel
                     }
                     atl.Unload();
 
-                    if (!check)
+                    if (!isLibraryFound)
                     {
                         MessageBox.Show("Среди указанных файлов не найдено библиотеки, в которой есть открытый класс, реализующий интерфейс IMatrixAutoFill.", "Внимание", MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;

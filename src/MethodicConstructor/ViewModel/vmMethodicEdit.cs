@@ -644,7 +644,7 @@ namespace MethodicConstructor.ViewModel
             Description.Tests.CollectionChanged += delegate { FillMatrixBiomaterialTestsForChoose(); };
             foreach (ResultInterpretationMatrixDescription matrix in Description.ReagentMatrices)
             {
-                reagentMatrices.Add((vmReagentMatrixEdit)CreateMatrixEdit(matrix, false));
+                reagentMatrices.Add(CreateMatrixEdit(matrix, false));
             }
             foreach (ResultInterpretationMatrixDescription matrix in Description.SampleMatrices)
             {

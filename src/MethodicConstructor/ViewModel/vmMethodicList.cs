@@ -182,19 +182,19 @@ namespace MethodicConstructor.ViewModel
         {
             // Only methods with CompleteForPublish status are exported; others in the selection
             // are ignored.
-            List<Methodic> methodicsforEccport = new List<Methodic>();
+            List<Methodic> methodicsForExport = new List<Methodic>();
             foreach (Methodic methodic in methodics)
             {
                 if (methodic.Status == (int)MethodicDescriptionLib.E_MethodicStatus.CompleteForPublish)
-                    methodicsforEccport.Add(methodic);
+                    methodicsForExport.Add(methodic);
             }
-            List<Methodic> exportedMethodic;
-            Dictionary<Methodic, Exception> dic;
+            List<Methodic> exportedMethodics;
+            Dictionary<Methodic, Exception> errors;
             string message;
-            if (MethodicPackageExport.ExportMethodics(methodicsforEccport, true, out exportedMethodic, out dic, out message, false))
+            if (MethodicPackageExport.ExportMethodics(methodicsForExport, true, out exportedMethodics, out errors, out message, false))
             {
                 StringBuilder sb = new StringBuilder("Следующие методики были успешно экспортированы и им присвоен статус \"На публикации\":");
-                foreach (Methodic methodic in exportedMethodic)
+                foreach (Methodic methodic in exportedMethodics)
                 {
                     // Only methods reported as exported move to PublishingCompleted, so failed
                     // ones keep their status and can be sent again.
@@ -205,14 +205,14 @@ namespace MethodicConstructor.ViewModel
                 MessageBox.Show(sb.ToString(), "Экспорт", MessageBoxButton.OK, MessageBoxImage.Information);
             }
             // The error list is shown even when the export call returned false.
-            if (dic.Count > 0)
+            if (errors.Count > 0)
             {
-                StringBuilder sb2 = new StringBuilder("При экспорте методик произошли ошибки:");
-                foreach (var pair in dic)
+                StringBuilder errorMessage = new StringBuilder("При экспорте методик произошли ошибки:");
+                foreach (var pair in errors)
                 {
-                    sb2.AppendLine().AppendFormat("{0} - \"{1}\"", pair.Key, pair.Value.Message);
+                    errorMessage.AppendLine().AppendFormat("{0} - \"{1}\"", pair.Key, pair.Value.Message);
                 }
-                MessageBox.Show(sb2.ToString(), "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(errorMessage.ToString(), "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -244,22 +244,22 @@ namespace MethodicConstructor.ViewModel
             }
             // Methods are reloaded from the database by Id so the export uses stored data rather
             // than the rows in the list, which may be stale.
-            List<Methodic> methodicsforEccport = new Select(new MethodicConstructorDB().Provider).From<Methodic>().Where(MethodicsTable.IdColumn).In(ids).ToList<Methodic>();
-            List<Methodic> exportedMethodic;
-            Dictionary<Methodic, Exception> dic;
+            List<Methodic> methodicsForExport = new Select(new MethodicConstructorDB().Provider).From<Methodic>().Where(MethodicsTable.IdColumn).In(ids).ToList<Methodic>();
+            List<Methodic> exportedMethodics;
+            Dictionary<Methodic, Exception> errors;
             string message;
-            if (MethodicPackageExport.ExportMethodics(methodicsforEccport, true, out exportedMethodic, out dic, out message, false))
+            if (MethodicPackageExport.ExportMethodics(methodicsForExport, true, out exportedMethodics, out errors, out message, false))
             {
                 MessageBox.Show("Экспорт успешно завершён", "Экспорт", MessageBoxButton.OK, MessageBoxImage.Information);
             }
-            if (dic.Count > 0)
+            if (errors.Count > 0)
             {
-                StringBuilder sb2 = new StringBuilder("При экспорте методик произошли ошибки:");
-                foreach (var pair in dic)
+                StringBuilder errorMessage = new StringBuilder("При экспорте методик произошли ошибки:");
+                foreach (var pair in errors)
                 {
-                    sb2.AppendLine().AppendFormat("{0} - \"{1}\"", pair.Key, pair.Value.Message);
+                    errorMessage.AppendLine().AppendFormat("{0} - \"{1}\"", pair.Key, pair.Value.Message);
                 }
-                MessageBox.Show(sb2.ToString(), "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(errorMessage.ToString(), "Ошибка", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
@@ -375,9 +375,9 @@ namespace MethodicConstructor.ViewModel
                 if (methodic != null)
                 {
                     //Проверяем открыта ли методика в данный момент
-                    foreach (IMultiViewWorkspace editMethodic in App.MainViewModel.Workspaces)
+                    foreach (IMultiViewWorkspace workspace in App.MainViewModel.Workspaces)
                     {
-                        var vm = editMethodic as vmMethodicEdit;
+                        var vm = workspace as vmMethodicEdit;
                         if (vm != null && vm.Methodic.Id == methodic.Id)
                         {
                             App.MainViewModel.SetActiveWorkspace(vm);
@@ -389,9 +389,9 @@ namespace MethodicConstructor.ViewModel
                 // A fresh copy is loaded from the database so the editor does not work on the
                 // list's row.
                 methodic = methodic == null ? new Methodic() : Methodic.SingleOrNew(o => o.Id == methodic.Id);
-                vmMethodicEdit tmp = new vmMethodicEdit(methodic);
-                App.MainViewModel.Workspaces.Add(tmp);
-                App.MainViewModel.SetActiveWorkspace(tmp);
+                vmMethodicEdit methodicEdit = new vmMethodicEdit(methodic);
+                App.MainViewModel.Workspaces.Add(methodicEdit);
+                App.MainViewModel.SetActiveWorkspace(methodicEdit);
             }
             catch (Exception ex)
             {

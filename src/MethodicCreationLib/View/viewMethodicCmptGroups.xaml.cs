@@ -25,17 +25,17 @@ namespace MethodicCreationLib.View
             if (model != null)
             {
                 var row = (e.OriginalSource as FrameworkElement).GetVisualParent<DataGridRow>();
-                var _methodicCmptGroup = (row.DataContext) as MethodicCmptGroup;
+                var methodicCmptGroup = (row.DataContext) as MethodicCmptGroup;
 
                 var data = e.Data.GetData(typeof(DragDropDataGridSelectorData)) as DragDropDataGridSelectorData;
                 if (data != null)
                 {
-                    var _var = new List<Methodic>();
+                    var methodics = new List<Methodic>();
                     foreach (var o in data.DataObjects)
                         if (o is Methodic)
-                            _var.Add(o as Methodic);
+                            methodics.Add(o as Methodic);
 
-                    model.MoveMethodicsToGroup(_var, _methodicCmptGroup);
+                    model.MoveMethodicsToGroup(methodics, methodicCmptGroup);
                 }
 
                 
