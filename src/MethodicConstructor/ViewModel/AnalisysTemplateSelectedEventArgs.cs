@@ -9,9 +9,9 @@ namespace MethodicConstructor.ViewModel
     public class AnalisysTemplateSelectedEventArgs : EventArgs
     {
         public AnalisysTemplate AnalisysTemplate { get; set; }
-        public AnalisysTemplateSelectedEventArgs(AnalisysTemplate profile)
+        public AnalisysTemplateSelectedEventArgs(AnalisysTemplate analisysTemplate)
         {
-            AnalisysTemplate = profile;
+            AnalisysTemplate = analisysTemplate;
         }
     }
 }

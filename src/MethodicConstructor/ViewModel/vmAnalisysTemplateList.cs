@@ -94,7 +94,7 @@ namespace MethodicConstructor.ViewModel
             try
             {
                 vmAnalisysTemplateEdit _vmAnalisysTemplateEdit = new vmAnalisysTemplateEdit(null, at);
-                _vmAnalisysTemplateEdit.AnalisysTemplateSaved += analisysTemplateEdit_TermocycleProfileSaved;
+                _vmAnalisysTemplateEdit.AnalisysTemplateSaved += analisysTemplateEdit_AnalisysTemplateSaved;
                 _vmAnalisysTemplateEdit.RequestClose += analisysTemplateEdit_RequestClose;
                 base.ChangeContent(_vmAnalisysTemplateEdit);
             }
@@ -129,9 +129,9 @@ namespace MethodicConstructor.ViewModel
 
                     // Snapshots the selection before templates are removed from analisysTemplates,
                     // so the loops do not walk a sequence that shrinks underneath them.
-                    var accs = analisysTemplatesToRemove.OfType<AnalisysTemplate>().ToArray();
+                    var templatesToRemove = analisysTemplatesToRemove.OfType<AnalisysTemplate>().ToArray();
 
-                    foreach (AnalisysTemplate p in accs)
+                    foreach (AnalisysTemplate p in templatesToRemove)
                     {
                         var _id = p.Id;
                         // The first template found in a group is reported, and the method returns
@@ -144,7 +144,7 @@ namespace MethodicConstructor.ViewModel
                         }
                     }
 
-                    foreach (AnalisysTemplate p in accs)
+                    foreach (AnalisysTemplate p in templatesToRemove)
                     {
                         #region Удаление 
 
@@ -159,7 +159,7 @@ namespace MethodicConstructor.ViewModel
                         if (p.IdResource != null)
                         {
                             var _idRes = p.IdResource.Value;
-                            var r = Resource.Delete(o => o.Id == _idRes);
+                            Resource.Delete(o => o.Id == _idRes);
                             DataAccess.Providers.ResourceProvider.DeleteFile(_idRes);
                         }
                         #endregion
@@ -217,7 +217,7 @@ namespace MethodicConstructor.ViewModel
             try
             {
                 var vm = new vmAnalisysTemplateEdit(deviceModel, null);
-                vm.AnalisysTemplateSaved += analisysTemplateEdit_TermocycleProfileSaved;
+                vm.AnalisysTemplateSaved += analisysTemplateEdit_AnalisysTemplateSaved;
                 vm.RequestClose += analisysTemplateEdit_RequestClose;
                 base.ChangeContent(vm);
             }
@@ -243,7 +243,7 @@ namespace MethodicConstructor.ViewModel
         /// A template the list already contains, by its equality, is replaced in place, which keeps
         /// its position. Otherwise it is appended at the end.
         /// </summary>
-        private void analisysTemplateEdit_TermocycleProfileSaved(object sender, AnalisysTemplateSavedEventArgs e)
+        private void analisysTemplateEdit_AnalisysTemplateSaved(object sender, AnalisysTemplateSavedEventArgs e)
         {
             try
             {

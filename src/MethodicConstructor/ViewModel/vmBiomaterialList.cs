@@ -84,10 +84,10 @@ namespace MethodicConstructor.ViewModel
                 }
                 // Only the first link found is reported, naming one method that uses the
                 // biomaterial.
-                var tmp = MethodicBiomaterial.SingleOrDefault(o => o.IdBiomaterial == rc.Id);
-                if (tmp != null)
+                var methodicBiomaterial = MethodicBiomaterial.SingleOrDefault(o => o.IdBiomaterial == rc.Id);
+                if (methodicBiomaterial != null)
                 {
-                    MessageBox.Show(string.Format("Биоматериал \"{0}\" не может быть удален потому, что он используется методикой \"{1}\". Чтобы удалить данный биоматериал, удалите связи с ним.", rc.Name1, tmp.Methodic.Name1), "Внимание");
+                    MessageBox.Show(string.Format("Биоматериал \"{0}\" не может быть удален потому, что он используется методикой \"{1}\". Чтобы удалить данный биоматериал, удалите связи с ним.", rc.Name1, methodicBiomaterial.Methodic.Name1), "Внимание");
                     return false;
                 }
             }

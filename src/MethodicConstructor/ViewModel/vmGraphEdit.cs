@@ -102,18 +102,18 @@ namespace MethodicConstructor.ViewModel
             {
                 // Selected items are copied first because the selection may be a live view of
                 // Components, and removing while enumerating it would break the loop.
-                var componentsViewModelList = new List<GraphComponentDescription>();
+                var componentsToRemove = new List<GraphComponentDescription>();
                 foreach (var c in components)
                 {
-                    var componentViewModel = c as GraphComponentDescription;
-                    if (componentViewModel != null)
+                    var component = c as GraphComponentDescription;
+                    if (component != null)
                     {
-                        componentsViewModelList.Add(componentViewModel);
+                        componentsToRemove.Add(component);
                     }
                 }
 
                 // Удалить компоненты
-                foreach (var c in componentsViewModelList)
+                foreach (var c in componentsToRemove)
                 {
                     graph.Components.Remove(c);
                 }
@@ -132,8 +132,8 @@ namespace MethodicConstructor.ViewModel
 
             foreach (var c in components)
             {
-                var componentViewModel = c as GraphComponentDescription;
-                if (componentViewModel != null)
+                var component = c as GraphComponentDescription;
+                if (component != null)
                 {
                     return true;
                 }

@@ -33,10 +33,10 @@ namespace MethodicConstructor.ViewModel
                 // Проверка, что функции не используются методиками
                 foreach (MatrixAutoFillFunction recordToRemove in recordsToRemove)
                 {
-                    MatrixResultColumn methodicMatrixAutofill = MatrixResultColumn.SingleOrDefault(o => o.IdMatrixAutoFill == recordToRemove.Id);
-                    if (methodicMatrixAutofill != null)
+                    MatrixResultColumn resultColumn = MatrixResultColumn.SingleOrDefault(o => o.IdMatrixAutoFill == recordToRemove.Id);
+                    if (resultColumn != null)
                     {
-                        MessageBox.Show(string.Format("Функция \"{0}\" не может быть удалена потому, что она используется методикой \"{1}\". Чтобы удалить данную функцию, удалите сначала все методики, использующие её.", recordToRemove.Name, methodicMatrixAutofill.Matrix.Methodic.Name1), "Внимание");
+                        MessageBox.Show(string.Format("Функция \"{0}\" не может быть удалена потому, что она используется методикой \"{1}\". Чтобы удалить данную функцию, удалите сначала все методики, использующие её.", recordToRemove.Name, resultColumn.Matrix.Methodic.Name1), "Внимание");
                         return false;
                     }
                 }

@@ -55,19 +55,19 @@ namespace MethodicConstructor.ViewModel
             RecordName = "Группа совместимости методик";
             // Saving a method may move it between groups, so the shown group's list is reloaded;
             // the handler is detached in OnDispose.
-            App.EventsManager.MethodicsChanged += EventsManager_MethodicSaved;
+            App.EventsManager.MethodicsChanged += EventsManager_MethodicsChanged;
         }
 
         protected override void OnDispose()
         {
-            App.EventsManager.MethodicsChanged -= EventsManager_MethodicSaved;
+            App.EventsManager.MethodicsChanged -= EventsManager_MethodicsChanged;
             base.OnDispose();
         }
 
         /// <summary>
         /// Called after any method change; with no group selected there is nothing to reload.
         /// </summary>
-        void EventsManager_MethodicSaved(object sender, EventArgs e)
+        void EventsManager_MethodicsChanged(object sender, EventArgs e)
         {
             if (GroupMethodics != null)
                 GroupMethodics.Refresh();
@@ -98,7 +98,7 @@ namespace MethodicConstructor.ViewModel
                 }
                 // Raised by hand so bindings to the group's method list update.
                 methodicCmptGroup.OnPropertyChanged("Methodics");
-                // The shown group's methods (EventsManager_MethodicSaved) and the methods list reload on this.
+                // The shown group's methods (EventsManager_MethodicsChanged) and the methods list reload on this.
                 App.EventsManager.SendMethodicsChanged(this);
             }
             catch (Exception ex)
@@ -115,10 +115,10 @@ namespace MethodicConstructor.ViewModel
         {
             foreach (MethodicCmptGroup methodicCmptGroup in recordsToRemove)
             {
-                var tmp1 = Methodic.SingleOrDefault(o => o.IdMethodicCmptGroup == methodicCmptGroup.Id);
-                if (tmp1 != null)
+                var methodic = Methodic.SingleOrDefault(o => o.IdMethodicCmptGroup == methodicCmptGroup.Id);
+                if (methodic != null)
                 {
-                    MessageBox.Show(string.Format("Группа совместимости методик \"{0}\" не может быть удалена потому, что в неё входит методика \"{1}\". Чтобы удалить данную группу совместимости, удалите сначала все методики, входящие в неё.", methodicCmptGroup.Name1, tmp1.Name1), "Внимание");
+                    MessageBox.Show(string.Format("Группа совместимости методик \"{0}\" не может быть удалена потому, что в неё входит методика \"{1}\". Чтобы удалить данную группу совместимости, удалите сначала все методики, входящие в неё.", methodicCmptGroup.Name1, methodic.Name1), "Внимание");
                     return false;
                 }
             }
