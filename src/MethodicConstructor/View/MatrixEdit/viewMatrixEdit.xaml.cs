@@ -92,35 +92,35 @@ namespace MethodicConstructor.View.MatrixEdit
                 // after a second "Matrix" notification.
                 dgMatrix.Columns.Clear();
 
-                DataGridTextColumn headerColumn;
+                DataGridTextColumn clauseColumn;
                 // Input condition columns come first and are read-only; results are appended after
                 // them.
                 foreach (vmMatrixClauseColumn column in _vmReagent.MatrixClauseColumns)
                 { // Для каждой графы входа
                     // - вставить ее перед графами результатов
-                    headerColumn = new DataGridTextColumn();
+                    clauseColumn = new DataGridTextColumn();
                     // Binds by the column description's Index, not by loop position, so the index
                     // must match the record's RecordSrcValues order.
-                    headerColumn.Binding = new Binding(String.Format("RecordSrcValues[{0}].ClauseValue", column.ColumnDescription.Index));
+                    clauseColumn.Binding = new Binding(String.Format("RecordSrcValues[{0}].ClauseValue", column.ColumnDescription.Index));
                     // Non-enum headers use the wrapping template bound to the column object's
                     // Name; enum columns show the plain name.
                     if (!column.IsEnum)
                     {
-                        headerColumn.HeaderTemplate = Resources["ClauseColumnHT"] as DataTemplate;
-                        headerColumn.Header = column;
+                        clauseColumn.HeaderTemplate = Resources["ClauseColumnHT"] as DataTemplate;
+                        clauseColumn.Header = column;
                     }
                     else
                     {
-                        headerColumn.Header = column.Name;
+                        clauseColumn.Header = column.Name;
                     }
-                    headerColumn.IsReadOnly = true;
-                    dgMatrix.Columns.Add(headerColumn);
+                    clauseColumn.IsReadOnly = true;
+                    dgMatrix.Columns.Add(clauseColumn);
                 }
                 DataGridTemplateColumn resultColumn;
-                DataTemplate resTemplate, signEditTemplate, conversionErrorState; // Шаблон графы результатов
-                FrameworkElementFactory tbe, resPanel, iec, ibe; // Элемент шаблона
+                DataTemplate cellEditingTemplate, cellTemplate, errorButtonTemplate; // Шаблон графы результатов
+                FrameworkElementFactory textBlock, resPanel, isErrorCheckBox, errorCommentButton; // Элемент шаблона
 
-                Binding msgBinding;
+                Binding binding;
                 MultiBinding multiBinding;
 
                 // Each result column gets a display template (values, error flag, comment button)
@@ -136,24 +136,24 @@ namespace MethodicConstructor.View.MatrixEdit
                     // is shown.
                     if (cl.ColumnDescription != null && cl.ColumnDescription.Test != null)
                     {
-                        resTemplate = new DataTemplate();
-                        signEditTemplate = new DataTemplate();
+                        cellEditingTemplate = new DataTemplate();
+                        cellTemplate = new DataTemplate();
 
-                        signEditTemplate.VisualTree = new FrameworkElementFactory(typeof(DockPanel));
+                        cellTemplate.VisualTree = new FrameworkElementFactory(typeof(DockPanel));
 
-                        msgBinding = new Binding(string.Format("RecordResValues[{0}].ErrorComment1", cl.ColumnDescription.Index));
-                        msgBinding.Mode = BindingMode.OneWay;
-                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        binding = new Binding(string.Format("RecordResValues[{0}].ErrorComment1", cl.ColumnDescription.Index));
+                        binding.Mode = BindingMode.OneWay;
+                        binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
                         // Shared tooltip showing both error comments; one MultiBinding instance is
                         // attached to several elements.
                         multiBinding = new MultiBinding();
-                        multiBinding.Bindings.Add(msgBinding);
+                        multiBinding.Bindings.Add(binding);
 
-                        msgBinding = new Binding(string.Format("RecordResValues[{0}].ErrorComment2", cl.ColumnDescription.Index));
-                        msgBinding.Mode = BindingMode.OneWay;
-                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        multiBinding.Bindings.Add(msgBinding);
+                        binding = new Binding(string.Format("RecordResValues[{0}].ErrorComment2", cl.ColumnDescription.Index));
+                        binding.Mode = BindingMode.OneWay;
+                        binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        multiBinding.Bindings.Add(binding);
                         multiBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
                         multiBinding.Mode = BindingMode.OneWay;
                         multiBinding.Converter = new ErrorMessageConverter();
@@ -165,10 +165,10 @@ namespace MethodicConstructor.View.MatrixEdit
                             // Single value
                             resPanel = new FrameworkElementFactory(typeof(TextBlock));
 
-                            msgBinding = new Binding(string.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
-                            msgBinding.Mode = BindingMode.OneWay;
-                            msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                            resPanel.SetBinding(TextBlock.TextProperty, msgBinding);
+                            binding = new Binding(string.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
+                            binding.Mode = BindingMode.OneWay;
+                            binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                            resPanel.SetBinding(TextBlock.TextProperty, binding);
                             resPanel.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
 
                         }
@@ -178,25 +178,25 @@ namespace MethodicConstructor.View.MatrixEdit
                             resPanel = new FrameworkElementFactory(typeof(StackPanel));
                             resPanel.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
 
-                            tbe = new FrameworkElementFactory(typeof(TextBlock));
-                            msgBinding = new Binding(String.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
-                            tbe.SetBinding(TextBlock.TextProperty, msgBinding);
-                            tbe.SetValue(TextBlock.ForegroundProperty, Brushes.Green);
-                            tbe.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
-                            resPanel.AppendChild(tbe);
+                            textBlock = new FrameworkElementFactory(typeof(TextBlock));
+                            binding = new Binding(String.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
+                            textBlock.SetBinding(TextBlock.TextProperty, binding);
+                            textBlock.SetValue(TextBlock.ForegroundProperty, Brushes.Green);
+                            textBlock.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                            resPanel.AppendChild(textBlock);
 
-                            tbe = new FrameworkElementFactory(typeof(TextBlock));
-                            tbe.SetValue(TextBlock.TextProperty, @" / ");
-                            tbe.SetValue(TextBlock.FontWeightProperty, FontWeights.Bold);
-                            tbe.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
-                            resPanel.AppendChild(tbe);
+                            textBlock = new FrameworkElementFactory(typeof(TextBlock));
+                            textBlock.SetValue(TextBlock.TextProperty, @" / ");
+                            textBlock.SetValue(TextBlock.FontWeightProperty, FontWeights.Bold);
+                            textBlock.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                            resPanel.AppendChild(textBlock);
 
-                            tbe = new FrameworkElementFactory(typeof(TextBlock));
-                            msgBinding = new Binding(String.Format("RecordResValues[{0}].TestValue2", cl.ColumnDescription.Index));
-                            tbe.SetBinding(TextBlock.TextProperty, msgBinding);
-                            tbe.SetValue(TextBlock.ForegroundProperty, Brushes.Blue);
-                            tbe.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
-                            resPanel.AppendChild(tbe);
+                            textBlock = new FrameworkElementFactory(typeof(TextBlock));
+                            binding = new Binding(String.Format("RecordResValues[{0}].TestValue2", cl.ColumnDescription.Index));
+                            textBlock.SetBinding(TextBlock.TextProperty, binding);
+                            textBlock.SetValue(TextBlock.ForegroundProperty, Brushes.Blue);
+                            textBlock.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
+                            resPanel.AppendChild(textBlock);
 
                             resPanel.SetBinding(TextBlock.ToolTipProperty, multiBinding);   
                         }
@@ -206,68 +206,68 @@ namespace MethodicConstructor.View.MatrixEdit
                         // is left of the DockPanel.
                         resPanel.SetValue(MarginProperty, new Thickness(1));
 
-                        iec = new FrameworkElementFactory(typeof(CheckBox));
+                        isErrorCheckBox = new FrameworkElementFactory(typeof(CheckBox));
 
-                        msgBinding = new Binding(string.Format("RecordResValues[{0}].IsError", cl.ColumnDescription.Index));
-                        msgBinding.Mode = BindingMode.TwoWay;
-                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        binding = new Binding(string.Format("RecordResValues[{0}].IsError", cl.ColumnDescription.Index));
+                        binding.Mode = BindingMode.TwoWay;
+                        binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
-                        iec.SetBinding(ToggleButton.IsCheckedProperty, msgBinding);
-                        iec.SetValue(DockPanel.DockProperty, Dock.Right);
-                        iec.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
-                        iec.SetValue(MarginProperty, new Thickness(1));
+                        isErrorCheckBox.SetBinding(ToggleButton.IsCheckedProperty, binding);
+                        isErrorCheckBox.SetValue(DockPanel.DockProperty, Dock.Right);
+                        isErrorCheckBox.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
+                        isErrorCheckBox.SetValue(MarginProperty, new Thickness(1));
 
-                        conversionErrorState = new DataTemplate();
-                        conversionErrorState.VisualTree = new FrameworkElementFactory(typeof(TextBlock));
-                        conversionErrorState.VisualTree.SetValue(TextBlock.TextProperty, " * ");
+                        errorButtonTemplate = new DataTemplate();
+                        errorButtonTemplate.VisualTree = new FrameworkElementFactory(typeof(TextBlock));
+                        errorButtonTemplate.VisualTree.SetValue(TextBlock.TextProperty, " * ");
 
                         // The button's Content is the whole result value object so the click
                         // handler can read and write its comments; the template replaces that
                         // object with " * ".
-                        ibe = new FrameworkElementFactory(typeof(Button));
-                        msgBinding = new Binding(String.Format("RecordResValues[{0}]", cl.ColumnDescription.Index));
-                        msgBinding.Mode = BindingMode.OneWay;
-                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        ibe.SetBinding(ContentControl.ContentProperty, msgBinding);
-                        ibe.SetBinding(FrameworkElement.ToolTipProperty, multiBinding);   
-                        ibe.SetValue(ContentControl.ContentTemplateProperty, conversionErrorState);
-                        ibe.SetValue(DockPanel.DockProperty, Dock.Right);
-                        ibe.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(btnErrorCommentEdit_Click));
-                        ibe.SetValue(MarginProperty, new Thickness(1));
+                        errorCommentButton = new FrameworkElementFactory(typeof(Button));
+                        binding = new Binding(String.Format("RecordResValues[{0}]", cl.ColumnDescription.Index));
+                        binding.Mode = BindingMode.OneWay;
+                        binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        errorCommentButton.SetBinding(ContentControl.ContentProperty, binding);
+                        errorCommentButton.SetBinding(FrameworkElement.ToolTipProperty, multiBinding);   
+                        errorCommentButton.SetValue(ContentControl.ContentTemplateProperty, errorButtonTemplate);
+                        errorCommentButton.SetValue(DockPanel.DockProperty, Dock.Right);
+                        errorCommentButton.AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(btnErrorCommentEdit_Click));
+                        errorCommentButton.SetValue(MarginProperty, new Thickness(1));
 
                         // Блокировка кнопки правки текста ошибки, если еще ошибка не проставлена
-                        msgBinding = new Binding(string.Format("RecordResValues[{0}].IsError", cl.ColumnDescription.Index));
-                        msgBinding.Mode = BindingMode.TwoWay;
-                        msgBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        ibe.SetBinding(Button.IsEnabledProperty, msgBinding);
-                        signEditTemplate.VisualTree.AppendChild(ibe);
-                        signEditTemplate.VisualTree.AppendChild(iec);
-                        signEditTemplate.VisualTree.AppendChild(resPanel);
+                        binding = new Binding(string.Format("RecordResValues[{0}].IsError", cl.ColumnDescription.Index));
+                        binding.Mode = BindingMode.TwoWay;
+                        binding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        errorCommentButton.SetBinding(Button.IsEnabledProperty, binding);
+                        cellTemplate.VisualTree.AppendChild(errorCommentButton);
+                        cellTemplate.VisualTree.AppendChild(isErrorCheckBox);
+                        cellTemplate.VisualTree.AppendChild(resPanel);
                         
                         // Only Digital and Threshhold get an editing control; other types leave
-                        // resTemplate with no visual tree.
+                        // cellEditingTemplate with no visual tree.
                         switch (cl.ColumnDescription.Test.TestType)
                         {
                             case E_ValueType.Digital:
                                 // Single value
-                                resTemplate.VisualTree = new FrameworkElementFactory(typeof(LocalizationTextBox));
-                                resTemplate.VisualTree.SetValue(LocalizationTextBox.LocalizePropertyPathProperty, string.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
+                                cellEditingTemplate.VisualTree = new FrameworkElementFactory(typeof(LocalizationTextBox));
+                                cellEditingTemplate.VisualTree.SetValue(LocalizationTextBox.LocalizePropertyPathProperty, string.Format("RecordResValues[{0}].TestValue1", cl.ColumnDescription.Index));
                                 break;
                             case E_ValueType.Threshhold:
                                 // Threshold
-                                resTemplate.VisualTree = new FrameworkElementFactory(typeof(ComboBox));
+                                cellEditingTemplate.VisualTree = new FrameworkElementFactory(typeof(ComboBox));
                                 // Threshhold values are chosen from the test's AvailableValues
                                 // list, displayed by Value1.
-                                resTemplate.VisualTree.SetBinding(ComboBox.ItemsSourceProperty, new Binding(string.Format("RecordResValues[{0}].MatrixResultColumn.Test.AvailableValues", cl.ColumnDescription.Index)));
-                                resTemplate.VisualTree.SetValue(ComboBox.DisplayMemberPathProperty, "Value1");
-                                resTemplate.VisualTree.SetBinding(ComboBox.SelectedItemProperty, new Binding(String.Format("RecordResValues[{0}].AvailableValue", cl.ColumnDescription.Index)));
+                                cellEditingTemplate.VisualTree.SetBinding(ComboBox.ItemsSourceProperty, new Binding(string.Format("RecordResValues[{0}].MatrixResultColumn.Test.AvailableValues", cl.ColumnDescription.Index)));
+                                cellEditingTemplate.VisualTree.SetValue(ComboBox.DisplayMemberPathProperty, "Value1");
+                                cellEditingTemplate.VisualTree.SetBinding(ComboBox.SelectedItemProperty, new Binding(String.Format("RecordResValues[{0}].AvailableValue", cl.ColumnDescription.Index)));
                                 break;
                             default:
                                 break;
                         }
 
-                        resultColumn.CellEditingTemplate = resTemplate;
-                        resultColumn.CellTemplate = signEditTemplate;
+                        resultColumn.CellEditingTemplate = cellEditingTemplate;
+                        resultColumn.CellTemplate = cellTemplate;
                     }
                     resultColumn.IsReadOnly = false;
                     dgMatrix.Columns.Add(resultColumn);

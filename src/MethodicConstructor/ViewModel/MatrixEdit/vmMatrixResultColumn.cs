@@ -186,9 +186,9 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             {
                                 // LoadFrom keeps the assembly loaded for the life of the app
                                 // domain, so choosing a function again loads from the same path.
-                                Assembly a = Assembly.LoadFrom(tmpPath);
-                                if (a != null)
-                                    matrixAutoFill = a.CreateInstance(selectedAutoFillFunction.ClassPath) as IMatrixAutoFill;
+                                Assembly assembly = Assembly.LoadFrom(tmpPath);
+                                if (assembly != null)
+                                    matrixAutoFill = assembly.CreateInstance(selectedAutoFillFunction.ClassPath) as IMatrixAutoFill;
                             }
                         }
                     }

@@ -295,7 +295,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
         #endregion
                
         #region private methods              
-        protected void UpdateContent(Dictionary<long, ResultInterpretationMatrixRecordDescription> userChangedRecords)
+        protected void UpdateContent(Dictionary<long, ResultInterpretationMatrixRecordDescription> userRecords)
         {
             try
             {
@@ -334,7 +334,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 // matrix.Records is cleared here and filled again only with hand-edited records,
                 // in the loop below or later by matrixRecord_RecordResultValueChanged.
                 matrix.Records.Clear();
-                this.userChangedRecords.Clear();
+                userChangedRecords.Clear();
                 matrixRecords.Clear();
                 for (long i = 0; i < totalVariantsCnt; ++i)
                 {
@@ -343,9 +343,9 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     // hand-edited record whose IndexFromRecord value equals i replaces the
                     // generated row, so hand edits survive a rebuild only while the column order
                     // and the value counts stay the same.
-                    if (userChangedRecords != null && userChangedRecords.ContainsKey(i))
+                    if (userRecords != null && userRecords.ContainsKey(i))
                     {
-                        ResultInterpretationMatrixRecordDescription record = userChangedRecords[i];
+                        ResultInterpretationMatrixRecordDescription record = userRecords[i];
                         // Clause and result values are placed in arrays by the Index of their
                         // column, so the slot of each value matches the column position in the
                         // grid. A value whose column is null is left out, and its slot stays null.
@@ -367,9 +367,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                         }
                         matrixRecord = new vmMatrixRecord(record, recordClauseValues, recordResValues, true);
                         matrix.Records.Add(record);
-                        // This adds to the field, not to the parameter of the same name. The
-                        // parameter is the dictionary of stored records passed in by UpdateMatrix.
-                        this.userChangedRecords.Add(matrixRecord);
+                        userChangedRecords.Add(matrixRecord);
                     }
                     else
                     {
@@ -598,10 +596,9 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 {
                     foreach (var record in matrixRecords)
                     {
-                        ResultInterpretationMatrixResultValueDescription[] recordResValues = record.RecordResValues;
                         // The result value is found by comparing its column description, not by
                         // Index. A row with no value for this column is skipped.
-                        ResultInterpretationMatrixResultValueDescription resultValue = recordResValues.FirstOrDefault(o => o.MatrixResultColumn == resultColumn.ColumnDescription);
+                        ResultInterpretationMatrixResultValueDescription resultValue = record.RecordResValues.FirstOrDefault(o => o.MatrixResultColumn == resultColumn.ColumnDescription);
                         if (resultValue != null)
                         {
                             List<SourceValue> sourceValues = new List<SourceValue>();
@@ -733,7 +730,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
             ResultInterpretationMatrixResultValueDescription rsValue;
             ResultInterpretationMatrixClauseValueDescription[] recordClauseValues = new ResultInterpretationMatrixClauseValueDescription[matrixClauseColumns.Count];
             ResultInterpretationMatrixResultValueDescription[] recordResValues = new ResultInterpretationMatrixResultValueDescription[matrixResultColumns.Count];
-            int recordResValuesIdx = 0;
+            int columnIdx = 0;
             int valIdx;
             long idxMod = 1;
             List<SourceValue> sourceValues = new List<SourceValue>();//для использования значений столбцов-исходных данных при расчёте результатов
@@ -814,12 +811,12 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 }                
                 sourceValues.Add(sourceValue);
                 record.RecordClauseValues.Add(rcValue);
-                // recordResValuesIdx is reused here as the clause column position. It is reset to
-                // zero before the result columns.
-                recordClauseValues[recordResValuesIdx] = rcValue;
-                recordResValuesIdx++;
+                // columnIdx counts the clause columns here. It is reset to zero before the
+                // result columns.
+                recordClauseValues[columnIdx] = rcValue;
+                columnIdx++;
             }
-            recordResValuesIdx = 0;
+            columnIdx = 0;
             foreach (var col in matrixResultColumns)
             {
                 rsValue = new ResultInterpretationMatrixResultValueDescription();
@@ -868,11 +865,10 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     }
                 }
                 record.RecordResultValues.Add(rsValue);
-                recordResValues[recordResValuesIdx] = rsValue;
-                recordResValuesIdx++;
+                recordResValues[columnIdx] = rsValue;
+                columnIdx++;
             }
-            vmMatrixRecord vmRecord = new vmMatrixRecord(record, recordClauseValues, recordResValues, false);
-            return vmRecord;
+            return new vmMatrixRecord(record, recordClauseValues, recordResValues, false);
         }
 
         /// <summary>

@@ -43,17 +43,17 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                 matrixClauseColumns.Clear();
                 matrixResultColumns.Clear();
                 matrixRecords.Clear();
-                Int32 columnClauseNumber = 0;
+                Int32 columnIndex = 0;
                 foreach (ResultIntepretationMatrixSourceDescription srcDsc in matrix.SourceData)
                 {
-                    AddSrcColumns(srcDsc, ref columnClauseNumber);
+                    AddSrcColumns(srcDsc, ref columnIndex);
                 }
                 // The counter restarts at zero because result columns are numbered separately from
                 // clause columns.
-                columnClauseNumber = 0;
+                columnIndex = 0;
                 // Passing null adds the result columns for the sample itself rather than for a
                 // reagent.
-                this.AddResultColumns(null, ref columnClauseNumber);
+                this.AddResultColumns(null, ref columnIndex);
                 IsNeedUpdateStructure = false;
                 OnPropertyChanged("Matrix");
             }
