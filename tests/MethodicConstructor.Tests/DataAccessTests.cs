@@ -6,6 +6,7 @@ using System.Linq;
 using DataAccess.Entities;
 using DataAccess.Enums;
 using DataAccess.Providers;
+using MethodicDescriptionLib;
 using Utilities.FTPHelpers;
 using Xunit;
 
@@ -50,7 +51,7 @@ namespace MethodicConstructor.Tests
         [Fact]
         public void Save_InsertsUpdatesAndDeletes_TrackingChanges()
         {
-            Methodic methodic = new Methodic { Name1 = tag, Status = 2, Description = "<a/>" };
+            Methodic methodic = new Methodic { Name1 = tag, Status = (int)E_MethodicStatus.PublishingCompleted, Description = "<a/>" };
             Assert.True(methodic.IsDirty());
             methodic.Save();
             Assert.True(methodic.Id > 0);
@@ -58,7 +59,7 @@ namespace MethodicConstructor.Tests
 
             Methodic stored = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
             Assert.False(stored.IsDirty());
-            Assert.Equal(new object[] { tag, 2, "<a/>", null }, new object[] { stored.Name1, stored.Status, stored.Description, stored.IdFilterFunction });
+            Assert.Equal(new object[] { tag, (int)E_MethodicStatus.PublishingCompleted, "<a/>", null }, new object[] { stored.Name1, stored.Status, stored.Description, stored.IdFilterFunction });
 
             stored.IdFilterFunction = 7;
             stored.Name2 = "второе";
@@ -80,19 +81,19 @@ namespace MethodicConstructor.Tests
         public void Save_WritesOnlyTheColumnsChangedInThatCopy()
         {
             // Screens keep their own copies of a row: each save keeps what the others changed.
-            Methodic methodic = new Methodic { Name1 = tag, Status = 1 };
+            Methodic methodic = new Methodic { Name1 = tag, Status = (int)E_MethodicStatus.CompleteForPublish };
             methodic.Save();
             Methodic first = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
             Methodic second = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
 
-            first.Status = 2;
+            first.Status = (int)E_MethodicStatus.PublishingCompleted;
             first.Save();
             second.IdMethodicGroup = 3;
             second.Save();
             methodic.Save();
 
             Methodic stored = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
-            Assert.Equal(2, stored.Status);
+            Assert.Equal((int)E_MethodicStatus.PublishingCompleted, stored.Status);
             Assert.Equal(3L, stored.IdMethodicGroup);
             stored.Delete();
         }

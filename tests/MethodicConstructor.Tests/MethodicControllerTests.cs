@@ -81,11 +81,11 @@ namespace MethodicConstructor.Tests
         [Fact]
         public void Save_LoadsBackEqual_AndWritesTheRowsTheUsageChecksQuery()
         {
-            Methodic methodic = new Methodic { Status = 1, IdFilterFunction = 3 };
+            Methodic methodic = new Methodic { Status = (int)E_MethodicStatus.CompleteForPublish, IdFilterFunction = 3 };
             MethodicController.Save(methodic, MakeDescription());
 
             Methodic row = Methodic.SingleOrDefault(o => o.Id == methodic.Id);
-            Assert.Equal(new object[] { tag, "второе", 1, 3L, group.Id }, new object[] { row.Name1, row.Name2, row.Status, row.IdFilterFunction, row.IdMethodicCmptGroup });
+            Assert.Equal(new object[] { tag, "второе", (int)E_MethodicStatus.CompleteForPublish, 3L, group.Id }, new object[] { row.Name1, row.Name2, row.Status, row.IdFilterFunction, row.IdMethodicCmptGroup });
             MethodicDescription loaded = MethodicController.Load(row);
             Assert.Equal(new object[] { tag, true, "a.rdlc", "Амплификатор 96" }, new object[] { loaded.Name1, loaded.IsAllowReuseCalibration, loaded.PrintTemplate1, loaded.MethodicCmptGroup.DeviceInfo.Name });
             Assert.Equal(new[] { biomaterial.Id }, loaded.Biomaterials.Select(o => o.Id));

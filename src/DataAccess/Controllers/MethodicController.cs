@@ -186,8 +186,8 @@ namespace DataAccess.Controllers
         /// </summary>
         private static string GetColumnName(ResultInterpretationMatrixResultColumnDescription column)
         {
-            string test = column.Test == null ? null : column.Test.Designation;
-            return column.Reagent == null ? test : String.Format("{0} {1}", column.Reagent.Designation, test);
+            string testDesignation = column.Test == null ? null : column.Test.Designation;
+            return column.Reagent == null ? testDesignation : String.Format("{0} {1}", column.Reagent.Designation, testDesignation);
         }
 
         /// <summary>

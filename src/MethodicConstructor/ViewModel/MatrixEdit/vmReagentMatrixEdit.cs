@@ -222,7 +222,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                                 // If the function throws, the result counts as no result.
                                 rv = resColumn.MatrixAutoFill.MakeValue(sourceValues, resColumn.ColumnDescription.Test.Id);
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 rv = null;
                             }
@@ -674,7 +674,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                             {
                                 rv = resultColumn.MatrixAutoFill.MakeValue(sourceValues, resultColumn.ColumnDescription.Test.Id);
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 rv = null;
                             }
@@ -838,7 +838,7 @@ namespace MethodicConstructor.ViewModel.MatrixEdit
                     {
                         rv = col.MatrixAutoFill.MakeValue(sourceValues, col.ColumnDescription.Test.Id);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
                         rv = null;
                     }
